@@ -1,0 +1,113 @@
+/*
+ * Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api): no network and no ads. A load always succeeds and raises
+ * its loaded event at once; each view keeps whether it is shown, and the host closes an interstitial with Close().
+ * Only what src/ and the host call.
+ */
+using System;
+using System.Collections.Generic;
+
+namespace GoogleMobileAds.Api
+{
+    public enum AdPosition { Top, Bottom, TopLeft, TopRight, BottomLeft, BottomRight, Center }
+
+    public class AdSize
+    {
+        public static readonly AdSize Banner = new AdSize(320, 50);
+        public int Width { get; private set; }
+        public int Height { get; private set; }
+        public AdSize(int width, int height) { Width = width; Height = height; }
+    }
+
+    public class AdRequest
+    {
+        AdRequest() { }
+
+        public class Builder
+        {
+            public AdRequest Build() { return new AdRequest(); }
+        }
+    }
+
+    public class AdFailedToLoadEventArgs : EventArgs
+    {
+        public string Message { get; set; }
+    }
+
+    public class BannerView
+    {
+        /// <summary>Every banner made, so that a run can see them.</summary>
+        public static readonly List<BannerView> Made = new List<BannerView>();
+
+        public string AdUnitId { get; private set; }
+        public bool IsLoaded { get; private set; }
+        public bool IsVisible { get; private set; }
+        public bool IsDestroyed { get; private set; }
+
+        public event EventHandler<EventArgs> AdLoaded;
+        public event EventHandler<AdFailedToLoadEventArgs> AdFailedToLoad;
+
+        public BannerView(string adUnitId, AdSize adSize, AdPosition position)
+        {
+            AdUnitId = adUnitId;
+            Made.Add(this);
+        }
+
+        /// <summary>A banner shows itself once loaded, as the SDK's does.</summary>
+        public void LoadAd(AdRequest request)
+        {
+            IsLoaded = true;
+            IsVisible = true;
+            if (AdLoaded != null) AdLoaded(this, EventArgs.Empty);
+        }
+        public void Show() { IsVisible = true; }
+        public void Hide() { IsVisible = false; }
+        public void Destroy() { IsDestroyed = true; IsVisible = false; }
+    }
+
+    public class InterstitialAd
+    {
+        /// <summary>Every interstitial made, so that a run can see them.</summary>
+        public static readonly List<InterstitialAd> Made = new List<InterstitialAd>();
+
+        bool loaded;
+
+        public string AdUnitId { get; private set; }
+        public bool IsShown { get; private set; }
+        public bool IsDestroyed { get; private set; }
+
+        public event EventHandler<EventArgs> AdLoaded;
+        public event EventHandler<AdFailedToLoadEventArgs> AdFailedToLoad;
+        public event EventHandler<EventArgs> AdClosing;
+        public event EventHandler<EventArgs> AdClosed;
+
+        public InterstitialAd(string adUnitId)
+        {
+            AdUnitId = adUnitId;
+            Made.Add(this);
+        }
+
+        public void LoadAd(AdRequest request)
+        {
+            loaded = true;
+            if (AdLoaded != null) AdLoaded(this, EventArgs.Empty);
+        }
+        public bool IsLoaded() { return loaded && !IsDestroyed; }
+        public void Show() { if (IsLoaded()) IsShown = true; }
+        public void Destroy() { IsDestroyed = true; }
+
+        /// <summary>Host only: the player closes the ad.</summary>
+        public void Close()
+        {
+            if (!IsShown) return;
+            IsShown = false;
+            if (AdClosing != null) AdClosing(this, EventArgs.Empty);
+            if (AdClosed != null) AdClosed(this, EventArgs.Empty);
+        }
+
+        internal static void Reset()
+        {
+            Made.Clear();
+            BannerView.Made.Clear();
+        }
+    }
+}

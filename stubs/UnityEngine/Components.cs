@@ -1,0 +1,298 @@
+/*
+ * Stand-in for Unity (UnityEngine's art and sound components): Animation, Animator, AudioSource, AudioListener,
+ * LineRenderer, Light, ParticleSystem, Mesh, MeshFilter, Camera, Gizmos and Plane. Nothing renders or sounds: they keep
+ * their values, and Animation/Animator step their placeholder states each frame. Only what src/ and the host call.
+ */
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum AnimationBlendMode { Blend, Additive }
+
+    public class AnimationClip : Object
+    {
+        public float length = 1f;
+        public WrapMode wrapMode = WrapMode.Once;
+    }
+
+    public class AnimationState
+    {
+        public string name;
+        public AnimationClip clip;
+        public float speed = 1f;
+        public float weight = 1f;
+        public float time;
+        public bool enabled;
+        public AnimationBlendMode blendMode;
+        public WrapMode wrapMode;
+        public float length { get { return clip != null ? clip.length : 0f; } }
+    }
+
+    /// <summary>Legacy animation: named states with placeholder clips; a Once clip stops after its length.</summary>
+    public class Animation : Behaviour, IEnumerable
+    {
+        static readonly List<Animation> all = new List<Animation>();
+        readonly List<AnimationState> states = new List<AnimationState>();
+
+        public AnimationClip clip;
+
+        public Animation() { all.Add(this); }
+
+        public void AddClip(AnimationClip clip, string newName)
+        {
+            states.RemoveAll(s => s.name == newName);
+            states.Add(new AnimationState { name = newName, clip = clip, wrapMode = clip.wrapMode });
+            if (this.clip == null) this.clip = clip;
+        }
+
+        public AnimationState this[string name] { get { return states.FirstOrDefault(s => s.name == name); } }
+        public int GetClipCount() { return states.Count; }
+        public IEnumerator GetEnumerator() { return states.ToArray().GetEnumerator(); }
+
+        public bool isPlaying { get { return states.Any(s => s.enabled); } }
+        public bool IsPlaying(string name) { var s = this[name]; return s != null && s.enabled; }
+
+        public bool Play()
+        {
+            var s = states.FirstOrDefault(x => x.clip == clip);
+            return s != null && Play(s.name);
+        }
+        public bool Play(string animation)
+        {
+            var s = this[animation];
+            if (s == null) return false;
+            foreach (var o in states) o.enabled = false;
+            s.enabled = true;
+            s.time = 0f;
+            return true;
+        }
+        public void CrossFade(string animation) { CrossFade(animation, 0.3f); }
+        public void CrossFade(string animation, float fadeLength)
+        {
+            var s = this[animation];
+            if (s == null || s.enabled) return;
+            Play(animation);
+        }
+        public void Stop() { foreach (var s in states) s.enabled = false; }
+
+        internal static void UpdateAll(float dt)
+        {
+            all.RemoveAll(a => a.destroyed);
+            foreach (var a in all)
+            {
+                if (!a.enabledState) continue;
+                foreach (var s in a.states.Where(x => x.enabled))
+                {
+                    s.time += dt * s.speed;
+                    if (s.wrapMode != WrapMode.Loop && s.wrapMode != WrapMode.PingPong && s.time >= s.length) s.enabled = false;
+                }
+            }
+        }
+
+        internal override void CopyFrom(Component original, Func<object, object> map)
+        {
+            var a = (Animation)original;
+            foreach (var s in a.states) AddClip(s.clip, s.name);
+            clip = a.clip;
+        }
+    }
+
+    public struct AnimatorStateInfo
+    {
+        readonly string state;
+        internal AnimatorStateInfo(string state) { this.state = state; }
+        public bool IsName(string name) { return state == name; }
+    }
+
+    /// <summary>Placeholder controller: a state is current once the bool it waits for is true (AddState).</summary>
+    public class Animator : Behaviour
+    {
+        static readonly List<Animator> all = new List<Animator>();
+        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+        readonly List<KeyValuePair<string, string>> rules = new List<KeyValuePair<string, string>>();
+        string current = "Idle";
+
+        public Animator() { all.Add(this); }
+
+        /// <summary>Host only: the placeholder art's state that the controller reaches once whenBool is true.</summary>
+        public void AddState(string state, string whenBool)
+        {
+            rules.Add(new KeyValuePair<string, string>(state, whenBool));
+        }
+
+        public void SetBool(string name, bool value) { bools[name] = value; }
+        public bool GetBool(string name)
+        {
+            bool v;
+            return bools.TryGetValue(name, out v) && v;
+        }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(current); }
+
+        internal static void UpdateAll()
+        {
+            all.RemoveAll(a => a.destroyed);
+            foreach (var a in all)
+            {
+                if (!a.enabledState) continue;
+                a.current = "Idle";
+                foreach (var r in a.rules)
+                    if (a.GetBool(r.Value)) { a.current = r.Key; break; }
+            }
+        }
+
+        internal override void CopyFrom(Component original, Func<object, object> map)
+        {
+            rules.AddRange(((Animator)original).rules);
+        }
+    }
+
+    public class AudioClip : Object
+    {
+        public float length = 1f;
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public float volume = 1f;
+        public bool loop;
+        public bool mute;
+        public bool isPlaying { get; private set; }
+        /// <summary>Host only: how many times Play was called.</summary>
+        public int playCount { get; private set; }
+
+        public void Play() { isPlaying = true; playCount++; }
+        public void PlayOneShot(AudioClip clip) { playCount++; }
+        public void Pause() { isPlaying = false; }
+        public void Stop() { isPlaying = false; }
+
+        internal override void CopyFrom(Component original, Func<object, object> map)
+        {
+            var a = (AudioSource)original;
+            clip = a.clip;
+            volume = a.volume;
+            loop = a.loop;
+            mute = a.mute;
+        }
+    }
+
+    public class AudioListener : Behaviour
+    {
+        public static float volume = 1f;
+    }
+
+    public class Camera : Behaviour
+    {
+        public static Camera main
+        {
+            get
+            {
+                var go = GameObject.FindWithTag("MainCamera");
+                return go != null ? go.GetComponent<Camera>() : null;
+            }
+        }
+    }
+
+    public enum LightShadows { None, Hard, Soft }
+
+    public class Light : Behaviour
+    {
+        public LightShadows shadows = LightShadows.None;
+        public float intensity = 1f;
+        public Color color = Color.white;
+
+        internal override void CopyFrom(Component original, Func<object, object> map)
+        {
+            var l = (Light)original;
+            shadows = l.shadows;
+            intensity = l.intensity;
+            color = l.color;
+        }
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled = true;
+
+        internal override void CopyFrom(Component original, Func<object, object> map)
+        {
+            enabled = ((Renderer)original).enabled;
+        }
+    }
+
+    public class LineRenderer : Renderer
+    {
+        Vector3[] positions = new Vector3[2];
+
+        public void SetVertexCount(int count) { Array.Resize(ref positions, count); }
+        public void SetPosition(int index, Vector3 position) { positions[index] = position; }
+        public Vector3 GetPosition(int index) { return positions[index]; }
+    }
+
+    public class ParticleSystem : Component
+    {
+        public bool enableEmission = true;
+        public bool isPlaying { get; private set; }
+
+        public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
+
+        internal override void CopyFrom(Component original, Func<object, object> map)
+        {
+            enableEmission = ((ParticleSystem)original).enableEmission;
+        }
+    }
+
+    public class Mesh : Object
+    {
+        Vector3[] verts = new Vector3[0];
+
+        public Vector3[] vertices
+        {
+            get { return (Vector3[])verts.Clone(); }
+            set { verts = (Vector3[])value.Clone(); }
+        }
+        public int[] triangles = new int[0];
+        public void RecalculateNormals() { }
+        public void RecalculateBounds() { }
+    }
+
+    public class MeshFilter : Component
+    {
+        public Mesh mesh;
+        public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
+
+        internal override void CopyFrom(Component original, Func<object, object> map)
+        {
+            var m = ((MeshFilter)original).mesh;
+            if (m != null) mesh = new Mesh { vertices = m.vertices, triangles = (int[])m.triangles.Clone() };
+        }
+    }
+
+    /// <summary>Nothing is drawn.</summary>
+    public static class Gizmos
+    {
+        public static Color color;
+        public static void DrawWireSphere(Vector3 center, float radius) { }
+        public static void DrawSphere(Vector3 center, float radius) { }
+        public static void DrawCube(Vector3 center, Vector3 size) { }
+        public static void DrawWireCube(Vector3 center, Vector3 size) { }
+        public static void DrawLine(Vector3 from, Vector3 to) { }
+        public static void DrawRay(Vector3 from, Vector3 direction) { }
+    }
+
+    public struct Plane
+    {
+        public Vector3 normal;
+        public float distance;
+        public Plane(Vector3 inNormal, Vector3 inPoint)
+        {
+            normal = inNormal.normalized;
+            distance = -Vector3.Dot(normal, inPoint);
+        }
+    }
+}
