@@ -67,7 +67,11 @@ namespace UnityEngine
             try { build(); }
             finally { building--; }
             if (building == 0)
+            {
                 foreach (var go in roots.ToArray()) Refresh(go);
+                // A copy that destroys itself in Awake is gone before the scene's first frame, as in Unity.
+                DestroyDue();
+            }
         }
 
         public static void LoadFirstScene(string name)
@@ -154,7 +158,7 @@ namespace UnityEngine
             }
         }
 
-        static void EndOfFrame()
+        static void DestroyDue()
         {
             var due = pendingDestroys.Where(p => p.Value <= Time.time + 1e-5f).ToList();
             foreach (var p in due)
@@ -162,6 +166,11 @@ namespace UnityEngine
                 pendingDestroys.Remove(p);
                 if (p.Key) DestroyNow(p.Key);
             }
+        }
+
+        static void EndOfFrame()
+        {
+            DestroyDue();
             if (pendingScene != null)
             {
                 var name = pendingScene;
