@@ -53,7 +53,7 @@ namespace Calretro.Game.Preferences
 		{
 			get 
 			{
-				return 999999;
+				return PlayerPrefs.GetInt(PREF_COINS_COUNT, 0);
 			}
 			set
 			{
