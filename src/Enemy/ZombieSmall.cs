@@ -301,6 +301,7 @@ namespace Calretro.Game.Enemy
 						if(timeNearCar <= 0)
 						{
 							states.SetState(StIdle);
+							break;
 						}
 					}
 					else
