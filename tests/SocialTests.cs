@@ -1,0 +1,75 @@
+using Calretro.Example;
+using Calretro.Game.Preferences;
+using Calretro.Game.SocialCenter;
+using GooglePlayGames;
+using UnityEngine;
+using Xunit;
+
+namespace Calretro.Game.Tests
+{
+    public class SocialTests : EngineTest
+    {
+        static SocialCenterManager SignedIn()
+        {
+            EngineHost.LoadFirstScene(Scenes.FIRST);
+            EngineHost.Tick();
+            return SocialCenterManager.instance;
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void OnlyWhenSignedIn(bool signIn)
+        {
+            PlayGamesPlatform.signInAnswer = signIn;
+            Playing.Menu();
+            Scenes.Click(GameObject.Find("b_leaderboard"));
+            Scenes.Click(GameObject.Find("b_achievements"));
+            SocialCenterManager.instance.SetResultToLeaderboard(SocialCenterManager.ln(Scenes.LEVEL_DESERT), 5, null);
+
+            var signedIn = new[] { "Authenticate True", "ShowLeaderboardUI LEADERBOARD_LEVEL_DESERT_ID",
+                "ShowAchievementsUI", "ReportScore LEADERBOARD_LEVEL_DESERT_ID 5" };
+            Assert.Equal(signIn ? signedIn : new[] { "Authenticate False" }, PlayGamesPlatform.Instance.Calls);
+        }
+
+        [Fact]
+        public void LeaderboardIds()
+        {
+            var social = SignedIn();
+            Assert.Equal("LEADERBOARD_LEVEL_DESERT_ID", SocialCenterManager.ln(Scenes.LEVEL_DESERT));
+            Assert.Equal("LEADERBOARD_LEVEL_PORT_ID", SocialCenterManager.ln(Scenes.LEVEL_PORT));
+            Assert.Equal("LEADERBOARD_LEVEL_RAFINERY_ID", SocialCenterManager.ln(Scenes.LEVEL_RAFINERY));
+            Assert.Null(SocialCenterManager.ln(Scenes.MENU_MAIN));
+
+            social.ShowLeaderboard(SocialCenterManager.ln(Scenes.MENU_MAIN));
+            social.SetResultToLeaderboard(SocialCenterManager.ln(Scenes.MENU_MAIN), 5, null);
+            Assert.Equal(new[] { "Authenticate True" }, PlayGamesPlatform.Instance.Calls);
+        }
+
+        [Theory]
+        [InlineData("3t", 0)]
+        [InlineData("100z", 100)]
+        [InlineData("500z", 500)]
+        [InlineData("100c", 100)]
+        [InlineData("300c", 300)]
+        public void AchievementAtThresholdOnce(string name, int threshold)
+        {
+            var social = SignedIn();
+            var prefs = PreferencesManager.instance;
+            var av = typeof(SocialCenterManager).GetMethod("Av" + name);
+            var calls = PlayGamesPlatform.Instance.Calls;
+            var report = "ReportProgress ACHIEVEMENT_" + name.ToUpper() + "_ID 100";
+            if (threshold > 0)
+            {
+                prefs.allHitCount = prefs.coinsCount = threshold - 1;
+                av.Invoke(social, null);
+                Assert.DoesNotContain(report, calls);
+            }
+
+            prefs.allHitCount = prefs.coinsCount = threshold;
+            av.Invoke(social, null);
+            av.Invoke(social, null);
+            Assert.Single(calls, report);
+        }
+    }
+}
