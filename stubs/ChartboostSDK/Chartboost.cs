@@ -27,8 +27,6 @@ namespace ChartboostSDK
         public static bool videoAvailable = true;
         /// <summary>Host only: the reward a completed video gives.</summary>
         public static int reward = 10;
-        /// <summary>Host only: how many videos were shown.</summary>
-        public static int shownCount { get; private set; }
 
         static bool cached;
 
@@ -37,8 +35,6 @@ namespace ChartboostSDK
         public static event Action<CBLocation> didCacheRewardedVideo;
         public static event Action<CBLocation, int> didCompleteRewardedVideo;
         public static event Action<CBLocation> didCloseRewardedVideo;
-
-        public static bool hasRewardedVideo(CBLocation location) { return cached; }
 
         public static void cacheRewardedVideo(CBLocation location)
         {
@@ -58,7 +54,6 @@ namespace ChartboostSDK
                 return;
             }
             cached = false;
-            shownCount++;
             if (didCompleteRewardedVideo != null) didCompleteRewardedVideo(location, reward);
             if (didCloseRewardedVideo != null) didCloseRewardedVideo(location);
         }
@@ -74,7 +69,6 @@ namespace ChartboostSDK
         {
             videoAvailable = true;
             reward = 10;
-            shownCount = 0;
             cached = false;
             didFailToLoadRewardedVideo = null;
             didDismissRewardedVideo = null;

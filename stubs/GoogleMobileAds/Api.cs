@@ -12,10 +12,7 @@ namespace GoogleMobileAds.Api
 
     public class AdSize
     {
-        public static readonly AdSize Banner = new AdSize(320, 50);
-        public int Width { get; private set; }
-        public int Height { get; private set; }
-        public AdSize(int width, int height) { Width = width; Height = height; }
+        public static readonly AdSize Banner = new AdSize();
     }
 
     public class AdRequest
@@ -28,40 +25,32 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    public class AdFailedToLoadEventArgs : EventArgs
-    {
-        public string Message { get; set; }
-    }
+    public class AdFailedToLoadEventArgs : EventArgs { }
 
     public class BannerView
     {
         /// <summary>Every banner made, so that a run can see them.</summary>
         public static readonly List<BannerView> Made = new List<BannerView>();
 
-        public string AdUnitId { get; private set; }
-        public bool IsLoaded { get; private set; }
         public bool IsVisible { get; private set; }
-        public bool IsDestroyed { get; private set; }
 
-        public event EventHandler<EventArgs> AdLoaded;
+#pragma warning disable CS0067 // a load never fails here
         public event EventHandler<AdFailedToLoadEventArgs> AdFailedToLoad;
+#pragma warning restore CS0067
 
         public BannerView(string adUnitId, AdSize adSize, AdPosition position)
         {
-            AdUnitId = adUnitId;
             Made.Add(this);
         }
 
         /// <summary>A banner shows itself once loaded, as the SDK's does.</summary>
         public void LoadAd(AdRequest request)
         {
-            IsLoaded = true;
             IsVisible = true;
-            if (AdLoaded != null) AdLoaded(this, EventArgs.Empty);
         }
         public void Show() { IsVisible = true; }
         public void Hide() { IsVisible = false; }
-        public void Destroy() { IsDestroyed = true; IsVisible = false; }
+        public void Destroy() { IsVisible = false; }
     }
 
     public class InterstitialAd
@@ -71,18 +60,18 @@ namespace GoogleMobileAds.Api
 
         bool loaded;
 
-        public string AdUnitId { get; private set; }
         public bool IsShown { get; private set; }
         public bool IsDestroyed { get; private set; }
 
         public event EventHandler<EventArgs> AdLoaded;
+#pragma warning disable CS0067 // a load never fails here
         public event EventHandler<AdFailedToLoadEventArgs> AdFailedToLoad;
+#pragma warning restore CS0067
         public event EventHandler<EventArgs> AdClosing;
         public event EventHandler<EventArgs> AdClosed;
 
         public InterstitialAd(string adUnitId)
         {
-            AdUnitId = adUnitId;
             Made.Add(this);
         }
 

@@ -29,8 +29,7 @@ namespace GooglePlayGames
         }
 
         public ILocalUser localUser { get { return this; } }
-        public bool authenticated { get; private set; }
-        public string userName { get { return authenticated ? "player" : ""; } }
+        bool authenticated;
 
         public void Authenticate(Action<bool> callback)
         {

@@ -1,6 +1,6 @@
 /*
  * Stand-in for Unity (UnityEngine's art and sound components): Animation, Animator, AudioSource, AudioListener,
- * LineRenderer, Light, ParticleSystem, Mesh, MeshFilter, Camera, Gizmos and Plane. Nothing renders or sounds: they keep
+ * LineRenderer, Light, ParticleSystem, Mesh, MeshFilter, Gizmos and Plane. Nothing renders or sounds: they keep
  * their values, and Animation/Animator step their placeholder states each frame. Only what src/ and the host call.
  */
 using System;
@@ -10,13 +10,11 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
     public enum AnimationBlendMode { Blend, Additive }
 
     public class AnimationClip : Object
     {
         public float length = 1f;
-        public WrapMode wrapMode = WrapMode.Once;
     }
 
     public class AnimationState
@@ -28,11 +26,10 @@ namespace UnityEngine
         public float time;
         public bool enabled;
         public AnimationBlendMode blendMode;
-        public WrapMode wrapMode;
         public float length { get { return clip != null ? clip.length : 0f; } }
     }
 
-    /// <summary>Legacy animation: named states with placeholder clips; a Once clip stops after its length.</summary>
+    /// <summary>Legacy animation: named states with placeholder clips; a clip stops after its length.</summary>
     public class Animation : Behaviour, IEnumerable
     {
         static readonly List<Animation> all = new List<Animation>();
@@ -45,16 +42,14 @@ namespace UnityEngine
         public void AddClip(AnimationClip clip, string newName)
         {
             states.RemoveAll(s => s.name == newName);
-            states.Add(new AnimationState { name = newName, clip = clip, wrapMode = clip.wrapMode });
+            states.Add(new AnimationState { name = newName, clip = clip });
             if (this.clip == null) this.clip = clip;
         }
 
         public AnimationState this[string name] { get { return states.FirstOrDefault(s => s.name == name); } }
-        public int GetClipCount() { return states.Count; }
         public IEnumerator GetEnumerator() { return states.ToArray().GetEnumerator(); }
 
         public bool isPlaying { get { return states.Any(s => s.enabled); } }
-        public bool IsPlaying(string name) { var s = this[name]; return s != null && s.enabled; }
 
         public bool Play()
         {
@@ -88,7 +83,7 @@ namespace UnityEngine
                 foreach (var s in a.states.Where(x => x.enabled))
                 {
                     s.time += dt * s.speed;
-                    if (s.wrapMode != WrapMode.Loop && s.wrapMode != WrapMode.PingPong && s.time >= s.length) s.enabled = false;
+                    if (s.time >= s.length) s.enabled = false;
                 }
             }
         }
@@ -150,33 +145,18 @@ namespace UnityEngine
         }
     }
 
-    public class AudioClip : Object
-    {
-        public float length = 1f;
-    }
-
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
         public float volume = 1f;
-        public bool loop;
-        public bool mute;
         public bool isPlaying { get; private set; }
-        /// <summary>Host only: how many times Play was called.</summary>
-        public int playCount { get; private set; }
 
-        public void Play() { isPlaying = true; playCount++; }
-        public void PlayOneShot(AudioClip clip) { playCount++; }
+        public void Play() { isPlaying = true; }
         public void Pause() { isPlaying = false; }
         public void Stop() { isPlaying = false; }
 
         internal override void CopyFrom(Component original, Func<object, object> map)
         {
-            var a = (AudioSource)original;
-            clip = a.clip;
-            volume = a.volume;
-            loop = a.loop;
-            mute = a.mute;
+            volume = ((AudioSource)original).volume;
         }
     }
 
@@ -185,52 +165,30 @@ namespace UnityEngine
         public static float volume = 1f;
     }
 
-    public class Camera : Behaviour
-    {
-        public static Camera main
-        {
-            get
-            {
-                var go = GameObject.FindWithTag("MainCamera");
-                return go != null ? go.GetComponent<Camera>() : null;
-            }
-        }
-    }
-
     public enum LightShadows { None, Hard, Soft }
 
     public class Light : Behaviour
     {
         public LightShadows shadows = LightShadows.None;
-        public float intensity = 1f;
-        public Color color = Color.white;
 
         internal override void CopyFrom(Component original, Func<object, object> map)
         {
-            var l = (Light)original;
-            shadows = l.shadows;
-            intensity = l.intensity;
-            color = l.color;
+            shadows = ((Light)original).shadows;
         }
     }
 
-    public class Renderer : Component
+    public class LineRenderer : Component
     {
+        readonly Vector3[] positions = new Vector3[2];
+
         public bool enabled = true;
 
+        public void SetPosition(int index, Vector3 position) { positions[index] = position; }
+
         internal override void CopyFrom(Component original, Func<object, object> map)
         {
-            enabled = ((Renderer)original).enabled;
+            enabled = ((LineRenderer)original).enabled;
         }
-    }
-
-    public class LineRenderer : Renderer
-    {
-        Vector3[] positions = new Vector3[2];
-
-        public void SetVertexCount(int count) { Array.Resize(ref positions, count); }
-        public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-        public Vector3 GetPosition(int index) { return positions[index]; }
     }
 
     public class ParticleSystem : Component
@@ -256,7 +214,6 @@ namespace UnityEngine
             get { return (Vector3[])verts.Clone(); }
             set { verts = (Vector3[])value.Clone(); }
         }
-        public int[] triangles = new int[0];
         public void RecalculateNormals() { }
         public void RecalculateBounds() { }
     }
@@ -264,12 +221,11 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         public Mesh mesh;
-        public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
 
         internal override void CopyFrom(Component original, Func<object, object> map)
         {
             var m = ((MeshFilter)original).mesh;
-            if (m != null) mesh = new Mesh { vertices = m.vertices, triangles = (int[])m.triangles.Clone() };
+            if (m != null) mesh = new Mesh { vertices = m.vertices };
         }
     }
 

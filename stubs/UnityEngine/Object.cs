@@ -148,7 +148,6 @@ namespace UnityEngine
             EngineHost.Refresh(this);
         }
 
-        public bool CompareTag(string t) { return tag == t; }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type type)
@@ -211,17 +210,11 @@ namespace UnityEngine
             if (!any && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError(string.Format("SendMessage {0} has no receiver!", methodName));
         }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var go in transform.SelfAndDescendants().ToArray())
-                if (go.activeInHierarchy) go.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-        }
 
         public static GameObject FindWithTag(string tag)
         {
             return EngineHost.AllSceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
         }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
         public static GameObject Find(string name)
         {
             return EngineHost.AllSceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
@@ -246,19 +239,13 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return gameObjectRef.GetComponent<T>(); }
         public Component GetComponent(Type type) { return gameObjectRef.GetComponent(type); }
-        public T[] GetComponents<T>() { return gameObjectRef.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return gameObjectRef.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObjectRef.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return gameObjectRef.GetComponentInParent<T>(); }
-        public bool CompareTag(string t) { return gameObjectRef.tag == t; }
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             gameObjectRef.SendMessage(methodName, value, options);
-        }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            gameObjectRef.BroadcastMessage(methodName, value, options);
         }
 
         /// <summary>Copies this engine component's settings from the original while Instantiate clones it.</summary>
@@ -280,7 +267,6 @@ namespace UnityEngine
                 if (gameObjectRef != null) EngineHost.Refresh(gameObjectRef);
             }
         }
-        public bool isActiveAndEnabled { get { return enabledValue && gameObjectRef.activeInHierarchy; } }
     }
 
     public class YieldInstruction { }
@@ -307,8 +293,5 @@ namespace UnityEngine
         {
             return EngineHost.StartCoroutine(this, routine);
         }
-        public void StopAllCoroutines() { EngineHost.StopCoroutines(this, null); }
-        public void StopCoroutine(IEnumerator routine) { EngineHost.StopCoroutines(this, routine); }
-        public static void print(object message) { Debug.Log(message); }
     }
 }

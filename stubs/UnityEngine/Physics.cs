@@ -20,8 +20,6 @@ namespace UnityEngine
         public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
     }
 
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-
     public abstract class Collider : Component
     {
         static int serial;
@@ -184,8 +182,6 @@ namespace UnityEngine
     {
         public Vector3 center = Vector3.zero;
         public float radius = 0.5f;
-        public float mass = 20f;
-        public float suspensionDistance = 0.3f;
         public float motorTorque;
         public float brakeTorque;
         public float steerAngle;
@@ -206,8 +202,6 @@ namespace UnityEngine
             var w = (WheelCollider)original;
             center = w.center;
             radius = w.radius;
-            mass = w.mass;
-            suspensionDistance = w.suspensionDistance;
         }
     }
 
@@ -219,8 +213,6 @@ namespace UnityEngine
         Vector3 velocityValue;
 
         public float mass = 1f;
-        public float drag = 0f;
-        public bool useGravity = true;
         public bool isKinematic;
         public Vector3 centerOfMass;
 
@@ -237,21 +229,6 @@ namespace UnityEngine
             set { transform.position = value; }
         }
         public void Sleep() { sleeping = true; velocityValue = Vector3.zero; }
-        public void WakeUp() { sleeping = false; }
-        public bool IsSleeping() { return sleeping; }
-
-        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-        public void AddForce(Vector3 force, ForceMode mode)
-        {
-            float dt = Time.fixedDeltaTime;
-            switch (mode)
-            {
-                case ForceMode.Force: velocity += force / mass * dt; break;
-                case ForceMode.Acceleration: velocity += force * dt; break;
-                case ForceMode.Impulse: velocity += force / mass; break;
-                default: velocity += force; break;
-            }
-        }
 
         internal bool Live { get { return !destroyed && gameObjectRef.activeInHierarchy; } }
         internal bool Moving { get { return Live && !isKinematic && !sleeping; } }
@@ -281,8 +258,6 @@ namespace UnityEngine
         {
             var r = (Rigidbody)original;
             mass = r.mass;
-            drag = r.drag;
-            useGravity = r.useGravity;
             isKinematic = r.isKinematic;
             centerOfMass = r.centerOfMass;
             velocityValue = r.velocityValue;
@@ -307,13 +282,11 @@ namespace UnityEngine
     }
 
     public class HingeJoint : Joint { }
-    public class CharacterJoint : Joint { }
 
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~4;
-        public const int AllLayers = ~0;
-        public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+        static readonly Vector3 gravity = new Vector3(0, -9.81f, 0);
         /// <summary>Plain ground: the share of horizontal speed a body resting on y = 0 loses each second.</summary>
         internal static float groundFriction = 0.3f;
 
@@ -327,22 +300,11 @@ namespace UnityEngine
             Collider.all.Clear();
             Rigidbody.all.Clear();
             Joint.all.Clear();
-            gravity = new Vector3(0, -9.81f, 0);
         }
 
         static bool InMask(Collider c, int mask) { return (mask & (1 << c.gameObject.layer)) != 0; }
 
         #region Queries
-        public static bool Raycast(Vector3 origin, Vector3 direction)
-        {
-            RaycastHit h;
-            return Raycast(origin, direction, out h, Mathf.Infinity, DefaultRaycastLayers);
-        }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance)
-        {
-            RaycastHit h;
-            return Raycast(origin, direction, out h, maxDistance, DefaultRaycastLayers);
-        }
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
         {
             RaycastHit h;
@@ -351,10 +313,6 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
         {
             return Raycast(origin, direction, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
-        }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
-        {
-            return Raycast(origin, direction, out hitInfo, maxDistance, DefaultRaycastLayers);
         }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
@@ -398,10 +356,6 @@ namespace UnityEngine
             return false;
         }
 
-        public static Collider[] OverlapSphere(Vector3 position, float radius)
-        {
-            return OverlapSphere(position, radius, AllLayers);
-        }
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
         {
             return Collider.all.Where(c => c.Live && InMask(c, layerMask) && c.Distance(position) <= radius).ToArray();
@@ -423,10 +377,9 @@ namespace UnityEngine
             {
                 var v = body.velocity;
                 var p = body.WorldPosition;
-                if (body.useGravity) v += gravity * dt;
-                if (body.drag > 0f) v *= 1f / (1f + body.drag * dt);
+                v += gravity * dt;
                 p += v * dt;
-                if (body.useGravity && p.y <= 0f)
+                if (p.y <= 0f)
                 {
                     p.y = 0f;
                     if (v.y < 0f) v.y = 0f;

@@ -8,8 +8,6 @@ namespace UnityEngine.SocialPlatforms
 {
     public interface ILocalUser
     {
-        bool authenticated { get; }
-        string userName { get; }
         void Authenticate(Action<bool> callback);
     }
 
@@ -25,8 +23,6 @@ namespace UnityEngine.SocialPlatforms
     public class Local : ISocialPlatform, ILocalUser
     {
         public ILocalUser localUser { get { return this; } }
-        public bool authenticated { get { return false; } }
-        public string userName { get { return ""; } }
         public void Authenticate(Action<bool> callback) { callback(false); }
         public void ReportScore(long score, string board, Action<bool> callback) { if (callback != null) callback(false); }
         public void ReportProgress(string achievementID, double progress, Action<bool> callback) { if (callback != null) callback(false); }
