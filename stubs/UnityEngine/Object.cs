@@ -37,10 +37,11 @@ namespace UnityEngine
 
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
 
+        /// <summary>As in Unity: a destroyed object equals null, but not another destroyed object.</summary>
         public static bool operator ==(Object a, Object b)
         {
-            bool an = IsNull(a), bn = IsNull(b);
-            if (an || bn) return an && bn;
+            if (ReferenceEquals(a, null)) return IsNull(b);
+            if (ReferenceEquals(b, null)) return a.destroyed;
             return ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
