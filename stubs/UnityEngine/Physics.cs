@@ -61,6 +61,13 @@ namespace UnityEngine
         internal abstract float Distance(Vector3 p);
         internal abstract Vector3 ClosestPoint(Vector3 p);
 
+        /// <summary>The point of a ball around c of radius r nearest to p (p itself when inside).</summary>
+        internal static Vector3 BallPoint(Vector3 c, float r, Vector3 p)
+        {
+            var d = p - c;
+            return d.magnitude <= r ? p : c + d.normalized * r;
+        }
+
         internal override void CopyFrom(Component original, Func<object, object> map)
         {
             var c = (Collider)original;
@@ -77,13 +84,7 @@ namespace UnityEngine
         internal override Vector3 WorldCenter { get { return transform.TransformPoint(center); } }
         internal override float BoundingRadius { get { return radius * Scale; } }
         internal override float Distance(Vector3 p) { return (p - WorldCenter).magnitude - radius * Scale; }
-        internal override Vector3 ClosestPoint(Vector3 p)
-        {
-            var c = WorldCenter;
-            var d = p - c;
-            float r = radius * Scale;
-            return d.magnitude <= r ? p : c + d.normalized * r;
-        }
+        internal override Vector3 ClosestPoint(Vector3 p) { return BallPoint(WorldCenter, radius * Scale, p); }
         internal override void CopyFrom(Component original, Func<object, object> map)
         {
             base.CopyFrom(original, map);
@@ -159,13 +160,7 @@ namespace UnityEngine
         internal override Vector3 WorldCenter { get { return transform.TransformPoint(center); } }
         internal override float BoundingRadius { get { return Mathf.Max(height * 0.5f, radius) * Scale; } }
         internal override float Distance(Vector3 p) { return (p - OnSegment(p)).magnitude - radius * Scale; }
-        internal override Vector3 ClosestPoint(Vector3 p)
-        {
-            var s = OnSegment(p);
-            var d = p - s;
-            float r = radius * Scale;
-            return d.magnitude <= r ? p : s + d.normalized * r;
-        }
+        internal override Vector3 ClosestPoint(Vector3 p) { return BallPoint(OnSegment(p), radius * Scale, p); }
         internal override void CopyFrom(Component original, Func<object, object> map)
         {
             base.CopyFrom(original, map);
@@ -190,12 +185,7 @@ namespace UnityEngine
         internal override Vector3 WorldCenter { get { return transform.TransformPoint(center); } }
         internal override float BoundingRadius { get { return radius * Scale; } }
         internal override float Distance(Vector3 p) { return (p - WorldCenter).magnitude - radius * Scale; }
-        internal override Vector3 ClosestPoint(Vector3 p)
-        {
-            var d = p - WorldCenter;
-            float r = radius * Scale;
-            return d.magnitude <= r ? p : WorldCenter + d.normalized * r;
-        }
+        internal override Vector3 ClosestPoint(Vector3 p) { return BallPoint(WorldCenter, radius * Scale, p); }
         internal override void CopyFrom(Component original, Func<object, object> map)
         {
             base.CopyFrom(original, map);
