@@ -98,7 +98,7 @@ namespace Calretro.Example
 
             // rear weapons: child n - 1 is the weapon curshAttach n
             var back = Obj("WeaponsBack", t);
-            RearWeapon(back.transform, "1", body);
+            RearWeapon(back.transform, "1");
             back.AddComponent<WeaponsBackManager>();
 
             var car = root.AddComponent<Car>();
@@ -175,13 +175,17 @@ namespace Calretro.Example
         /// <summary>
         /// A rear weapon (inactive): two chain links and the weapon body with CurshingBullet, each
         /// a Rigidbody whose Joint is connected to the next link toward the car, the first link to
-        /// the car's body. Each link has a "chain" visual and an inactive "fx_broken".
+        /// the rig's "hook", a kinematic body with no Joint just behind the car, so that the
+        /// chain's walk ends there and not at the car. Each link has a "chain" visual and an
+        /// inactive "fx_broken".
         /// </summary>
-        public static CurshingBullet RearWeapon(Transform back, string name, Rigidbody carBody)
+        public static CurshingBullet RearWeapon(Transform back, string name)
         {
             var rig = Obj(name, back);
             rig.SetActive(false);
-            var link1 = ChainLink(rig.transform, "link 1", new Vector3(0, 0.5f, -3f), carBody);
+            var hook = Obj("hook", rig.transform, new Vector3(0, 0.5f, -2f)).AddComponent<Rigidbody>();
+            hook.isKinematic = true;
+            var link1 = ChainLink(rig.transform, "link 1", new Vector3(0, 0.5f, -3f), hook);
             var link2 = ChainLink(rig.transform, "link 2", new Vector3(0, 0.5f, -4.2f), link1);
             var weapon = ChainLink(rig.transform, "weapon", new Vector3(0, 0.5f, -5.4f), link2);
             var sphere = weapon.gameObject.AddComponent<SphereCollider>();

@@ -26,16 +26,18 @@ namespace Calretro.Game.Tests
 
             car.OnTriggerKill();
             EngineHost.Tick(6);
-            foreach (Transform link in rig)
+            var links = new[] { rig.FindChild("link 1"), rig.FindChild("link 2"), rig.FindChild("weapon") };
+            foreach (var link in links)
             {
                 Assert.True(link.FindChild("fx_broken").gameObject.activeSelf);
                 Assert.False(link.FindChild("chain").gameObject.activeSelf);
             }
-            Assert.Null(rig.FindChild("link 1").GetComponent<Joint>().connectedBody);
+            Assert.Null(links[0].GetComponent<Joint>().connectedBody);
 
             EngineHost.Run(2.1f);
-            foreach (Transform link in rig)
+            foreach (var link in links)
                 Assert.False(link.gameObject.activeSelf);
+            Assert.True(car.gameObject.activeSelf);
         }
 
         [Fact]
@@ -61,8 +63,8 @@ namespace Calretro.Game.Tests
         }
 
         [Theory]
-        [InlineData(2f, false)]
-        [InlineData(3.5f, true)]
+        [InlineData(1f, false)]
+        [InlineData(2.5f, true)]
         public void ChainBreaksPastOneAndHalf(float back, bool breaks)
         {
             Arm();

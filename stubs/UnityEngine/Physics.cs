@@ -223,12 +223,12 @@ namespace UnityEngine
         internal bool Live { get { return !destroyed && gameObjectRef.activeInHierarchy; } }
         internal bool Moving { get { return Live && !isKinematic && !sleeping; } }
 
-        /// <summary>The body's own world position: a parent moving does not carry a non-kinematic body along.</summary>
+        /// <summary>The body's own world position: a parent moving does not carry a non-kinematic body along; a kinematic one follows its transform.</summary>
         internal Vector3 WorldPosition
         {
             get
             {
-                if (!tracking || transform.localPosition != lastLocal)
+                if (!tracking || isKinematic || transform.localPosition != lastLocal)
                 {
                     worldPosition = transform.position;
                     tracking = true;
