@@ -399,7 +399,9 @@ namespace Calretro.Example
         #region Hazards
 
         /// <summary>
-        /// The airborne KillTimeArea with its marker and bomb prefabs.
+        /// The airborne KillTimeArea with its marker and bomb prefabs. A bomb is a falling body on
+        /// layer 10: landing on the car's "Collider To Destroy" ends the run as a crash; beside
+        /// the car it lies there like any other obstacle.
         /// </summary>
         public static Calretro.Game.KillTimeArea.KillTimeArea KillTimeArea(Vector3 position)
         {
@@ -409,7 +411,10 @@ namespace Calretro.Example
             var marker = EngineHost.Prefab("marker");
             MeshOf(marker, 1f);
             var bomb = EngineHost.Prefab("bomb");
+            bomb.layer = LayersManager.LAYER_INDEX_ENVIRONMENT_STATIC;
             MeshOf(bomb, 0.3f);
+            bomb.AddComponent<Rigidbody>();
+            bomb.AddComponent<SphereCollider>().radius = 0.3f;
             area.showUnitDown = marker;
             area.bombUnit = new Calretro.Game.KillTimeArea.KillTimeArea.BombArea { width = 2f, area = new Vector2(4f, 4f), bomb = bomb, count = 3 };
             area.areaRay = 10f;

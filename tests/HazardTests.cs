@@ -1,5 +1,6 @@
 using System.Linq;
 using Calretro.Example;
+using Calretro.Game.Car;
 using Calretro.Game.Car.Guns;
 using Calretro.Game.Enemy.Zombie.Big;
 using UnityEngine;
@@ -48,10 +49,23 @@ namespace Calretro.Game.Tests
             Assert.True(EngineHost.RunUntil(() => All("marker").Length == 1, 0.3f));
             Assert.Empty(All("bomb"));
 
+            Assert.True(EngineHost.RunUntil(() => All("bomb").Length == 1, 0.6f));
+            Assert.Equal(area.transform.position.y + 2, All("bomb")[0].position.y, 3);
             Assert.True(EngineHost.RunUntil(() => All("bomb").Length == 3, 0.6f));
-            foreach (var bomb in All("bomb"))
-                Assert.Equal(area.transform.position.y + 2, bomb.position.y, 3);
             Assert.True(EngineHost.RunUntil(() => All("marker").Length == 2, 1f));
+        }
+
+        [Fact]
+        public void BombOnTheCarEndsTheRunAsACrash()
+        {
+            Car car;
+            var area = Near(out car);
+            area.transform.position = car.transform.position + new Vector3(0, 6, 0);
+            area.bombUnit.area = Vector2.zero;
+            Assert.True(EngineHost.RunUntil(() => car.IsDie, 3f));
+            Assert.Equal("bomb(Clone)", car.transform.FindChild("Collider To Destroy").GetComponent<ColliderHit>().CurrentHitObject.name);
+            EngineHost.Tick(2);
+            Assert.NotNull(GameObject.Find("wreck(Clone)"));
         }
 
         [Fact]
