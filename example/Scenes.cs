@@ -185,8 +185,8 @@ namespace Calretro.Example
         }
 
         /// <summary>
-        /// The shop panel (UIShop with an Animator) and one item of each kind, each four levels
-        /// below the shop: Shop/Items/kind/List/1.
+        /// The shop panel (UIShop with an Animator) and one item of each kind, three guns, each
+        /// four levels below the shop: Shop/Items/kind/List/1.
         /// </summary>
         public static UIShop Shop(Transform parent)
         {
@@ -197,7 +197,11 @@ namespace Calretro.Example
             Wire(Obj("b_close", go.transform), shop.OnHide);
 
             var items = Obj("Items", go.transform);
-            ShopItem<UIGun>(ShopList(items.transform, "Guns"), "1", 50, true);
+            // one gun item a gun of the car: machine, fire, rocket
+            var guns = ShopList(items.transform, "Guns");
+            ShopItem<UIGun>(guns, "1", 50, true);
+            ShopItem<UIGun>(guns, "2", 90, true);
+            ShopItem<UIGun>(guns, "3", 130, true);
             var ammo = ShopItem<UIItem>(ShopList(items.transform, "Ammo"), "1", 30, false);
             ammo.bonus = 0.25f;
             ShopItem<UICursh>(ShopList(items.transform, "Rear"), "1", 80, true);

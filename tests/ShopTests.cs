@@ -63,8 +63,6 @@ namespace Calretro.Game.Tests
             foreach (var key in new[] { "UIGun1", "UIGun2", "UIKnife1" })
                 PlayerPrefs.SetInt(key, 1);
             Playing.Menu();
-            EngineHost.Build(() => Scenes.ShopItem<UIGun>(Item("Guns").parent, "2", 50, true));
-            EngineHost.Tick();
             var gun1 = Item("Guns");
             var gun2 = Item("Guns", "2");
             var prefs = PreferencesManager.instance;
