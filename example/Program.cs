@@ -4,7 +4,8 @@
  * level's button and drives with full throttle for the given seconds, steering at the nearest
  * zombie as a player would; then it lets go, so the car rolls to a halt and a run still going ends
  * as stuck. It prints what the game did, read from the game's own objects and preferences, then
- * clicks the game-over Menu button.
+ * clicks the game-over Menu button. The preferences (coins, unlocks, options, bests) are kept in
+ * calretro.prefs in the current folder, so they carry over from one start to the next.
  * Usage: dotnet run --project example [level] [seconds]   (default level_desert, 30)
  */
 using System;
@@ -22,6 +23,11 @@ namespace Calretro.Example
 {
     public static class Program
     {
+        /// <summary>
+        /// The file that keeps the preferences between starts, in the current folder.
+        /// </summary>
+        public const string PREFS_FILE = "calretro.prefs";
+
         static string scene;
 
         public static int Main(string[] args)
@@ -35,6 +41,7 @@ namespace Calretro.Example
             }
 
             EngineHost.Reset();
+            PlayerPrefs.KeepInFile(PREFS_FILE);
             UnityEngine.Random.seed = 7;
             Scenes.RegisterAll();
             EngineHost.LoadFirstScene(Scenes.FIRST);

@@ -14,6 +14,10 @@ namespace Calretro.Game.Tests
         {
             var output = new StringWriter();
             var console = Console.Out;
+            var folder = Directory.GetCurrentDirectory();
+            // a folder of its own: no saved preferences before, no file left after
+            var temp = Directory.CreateTempSubdirectory().FullName;
+            Directory.SetCurrentDirectory(temp);
             Console.SetOut(output);
             int code;
             try
@@ -23,6 +27,8 @@ namespace Calretro.Game.Tests
             finally
             {
                 Console.SetOut(console);
+                Directory.SetCurrentDirectory(folder);
+                Directory.Delete(temp, true);
             }
             var text = output.ToString();
             var prefs = PreferencesManager.instance;

@@ -42,7 +42,7 @@ namespace UnityEngine
             building = 0;
             frameClock = fixedClock = 0f;
             Time.Reset();
-            PlayerPrefs.DeleteAll();
+            PlayerPrefs.Reset();
             Input.Reset();
             Application.Reset();
             Physics.Reset();
