@@ -7,11 +7,7 @@ using System;
 
 namespace ChartboostSDK
 {
-    public enum CBImpressionError
-    {
-        Internal, InternetUnavailable, TooManyConnections, WrongOrientation, FirstSessionInterstitialsDisabled,
-        NetworkFailure, NoAdFound, SessionNotStarted, ImpressionAlreadyVisible, UserCancellation, InvalidLocation
-    }
+    public enum CBImpressionError { NoAdFound }
 
     public class CBLocation
     {

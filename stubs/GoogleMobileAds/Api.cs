@@ -8,7 +8,7 @@ using System.Collections.Generic;
 
 namespace GoogleMobileAds.Api
 {
-    public enum AdPosition { Top, Bottom, TopLeft, TopRight, BottomLeft, BottomRight, Center }
+    public enum AdPosition { Bottom }
 
     public class AdSize
     {
@@ -61,7 +61,6 @@ namespace GoogleMobileAds.Api
         bool loaded;
 
         public bool IsShown { get; private set; }
-        public bool IsDestroyed { get; private set; }
 
         public event EventHandler<EventArgs> AdLoaded;
 #pragma warning disable CS0067 // a load never fails here
@@ -80,9 +79,9 @@ namespace GoogleMobileAds.Api
             loaded = true;
             if (AdLoaded != null) AdLoaded(this, EventArgs.Empty);
         }
-        public bool IsLoaded() { return loaded && !IsDestroyed; }
+        public bool IsLoaded() { return loaded; }
         public void Show() { if (IsLoaded()) IsShown = true; }
-        public void Destroy() { IsDestroyed = true; }
+        public void Destroy() { loaded = false; }
 
         /// <summary>Host only: the player closes the ad.</summary>
         public void Close()

@@ -51,7 +51,6 @@ namespace GooglePlayGames
         }
 
         public void ShowAchievementsUI() { Calls.Add("ShowAchievementsUI"); }
-        public void ShowLeaderboardUI() { Calls.Add("ShowLeaderboardUI"); }
         public void ShowLeaderboardUI(string leaderboardId) { Calls.Add("ShowLeaderboardUI " + leaderboardId); }
 
         internal static void Reset()

@@ -10,7 +10,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum AnimationBlendMode { Blend, Additive }
+    public enum AnimationBlendMode { Blend }
 
     public class AnimationClip : Object
     {
@@ -65,7 +65,6 @@ namespace UnityEngine
             s.time = 0f;
             return true;
         }
-        public void CrossFade(string animation) { CrossFade(animation, 0.3f); }
         public void CrossFade(string animation, float fadeLength)
         {
             var s = this[animation];
@@ -165,7 +164,7 @@ namespace UnityEngine
         public static float volume = 1f;
     }
 
-    public enum LightShadows { None, Hard, Soft }
+    public enum LightShadows { None, Hard }
 
     public class Light : Behaviour
     {
@@ -241,14 +240,6 @@ namespace UnityEngine
         public static void DrawRay(Vector3 from, Vector3 direction) { }
     }
 
-    public struct Plane
-    {
-        public Vector3 normal;
-        public float distance;
-        public Plane(Vector3 inNormal, Vector3 inPoint)
-        {
-            normal = inNormal.normalized;
-            distance = -Vector3.Dot(normal, inPoint);
-        }
-    }
+    /// <summary>Named only by FXWave's RequireComponent.</summary>
+    public struct Plane { }
 }

@@ -211,7 +211,7 @@ namespace UnityEngine
                     yield return g;
         }
 
-        /// <summary>Brings each behaviour of the hierarchy in line with its object's activity: Awake, OnEnable, OnDisable.</summary>
+        /// <summary>Brings each behaviour of the hierarchy in line with its object's activity: Awake, OnEnable.</summary>
         internal static void Refresh(GameObject go)
         {
             if (building > 0 || go.destroyed) return;
@@ -238,12 +238,7 @@ namespace UnityEngine
                         var m = Method(b.GetType(), "OnEnable", 0);
                         if (m != null) Invoke(b, m, null);
                     }
-                    else if (!run && b.enabledState)
-                    {
-                        b.enabledState = false;
-                        var m = Method(b.GetType(), "OnDisable", 0);
-                        if (m != null) Invoke(b, m, null);
-                    }
+                    else if (!run) b.enabledState = false;
                 }
             }
         }
@@ -283,19 +278,14 @@ namespace UnityEngine
             var b = c as Behaviour;
             if (b != null)
             {
-                if (b.enabledState)
-                {
-                    b.enabledState = false;
-                    var m = Method(b.GetType(), "OnDisable", 0);
-                    if (m != null) Invoke(b, m, null);
-                }
+                b.enabledState = false;
                 if (b.awoken)
                 {
                     var m = Method(b.GetType(), "OnDestroy", 0);
                     if (m != null) Invoke(b, m, null);
                 }
                 behaviours.Remove(b);
-                if (b is MonoBehaviour) StopCoroutines((MonoBehaviour)b, null);
+                if (b is MonoBehaviour) StopCoroutines((MonoBehaviour)b);
             }
             c.destroyed = true;
         }
@@ -437,16 +427,15 @@ namespace UnityEngine
         #region Coroutines
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            var co = new Coroutine { owner = owner, startFrame = Time.frameCount };
-            co.stack.Push(routine);
+            var co = new Coroutine { owner = owner, routine = routine, startFrame = Time.frameCount };
             coroutines.Add(co);
             Step(co);
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
+        static void StopCoroutines(MonoBehaviour owner)
         {
-            foreach (var co in coroutines.Where(c => c.owner == (object)owner && (routine == null || c.stack.Contains(routine))).ToArray())
+            foreach (var co in coroutines.Where(c => c.owner == (object)owner).ToArray())
             {
                 co.done = true;
                 coroutines.Remove(co);
@@ -467,7 +456,6 @@ namespace UnityEngine
             foreach (var co in coroutines.ToArray())
             {
                 if (co.done || co.startFrame == Time.frameCount) continue;
-                if (co.waitFor != null && !co.waitFor.done) continue;
                 if (Time.time + 1e-5f < co.waitUntil) continue;
                 Step(co);
             }
@@ -475,26 +463,19 @@ namespace UnityEngine
 
         static void Step(Coroutine co)
         {
-            co.waitFor = null;
             co.waitUntil = 0f;
-            while (co.stack.Count > 0)
+            bool more;
+            try { more = co.routine.MoveNext(); }
+            catch (Exception ex)
             {
-                var e = co.stack.Peek();
-                bool more;
-                try { more = e.MoveNext(); }
-                catch (Exception ex)
-                {
-                    Errors.Add(ex);
-                    Debug.LogError(ex.ToString());
-                    more = false;
-                    co.stack.Clear();
-                    break;
-                }
-                if (!more) { co.stack.Pop(); continue; }
-                var cur = e.Current;
-                if (cur is WaitForSeconds) co.waitUntil = Time.time + ((WaitForSeconds)cur).seconds;
-                else if (cur is Coroutine) co.waitFor = (Coroutine)cur;
-                else if (cur is IEnumerator) { co.stack.Push((IEnumerator)cur); continue; }
+                Errors.Add(ex);
+                Debug.LogError(ex.ToString());
+                more = false;
+            }
+            if (more)
+            {
+                var wait = co.routine.Current as WaitForSeconds;
+                if (wait != null) co.waitUntil = Time.time + wait.seconds;
                 co.startFrame = Time.frameCount;
                 return;
             }

@@ -1,5 +1,5 @@
 /*
- * Stand-in for Unity (UnityEngine physics): plain geometry, no physics engine. Sphere, box and capsule colliders answer
+ * Stand-in for Unity (UnityEngine physics): plain geometry, no physics engine. Sphere and box colliders answer
  * raycasts and overlap tests; each fixed step moves rigidbodies by their velocity (gravity onto a plain ground at
  * y = 0), lets wheel colliders push, brake and turn their body, lets joints drag their body after the connected one,
  * and sends trigger messages for overlapping pairs. Bodies pass through each other: there is no collision response.
@@ -13,11 +13,8 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
-        public float distance { get; internal set; }
         public Collider collider { get; internal set; }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
     }
 
     public abstract class Collider : Component
@@ -133,43 +130,11 @@ namespace UnityEngine
         }
     }
 
-    public class CapsuleCollider : Collider
+    /// <summary>No scene builds a capsule: the game reads only its center and height.</summary>
+    public abstract class CapsuleCollider : Collider
     {
         public Vector3 center = Vector3.zero;
-        public float radius = 0.5f;
         public float height = 2f;
-        /// <summary>0, 1, 2: the local x, y or z axis.</summary>
-        public int direction = 1;
-
-        void Segment(out Vector3 a, out Vector3 b)
-        {
-            var axis = direction == 0 ? Vector3.right : direction == 2 ? Vector3.forward : Vector3.up;
-            float half = Mathf.Max(0f, height * 0.5f - radius);
-            a = transform.TransformPoint(center + axis * half);
-            b = transform.TransformPoint(center - axis * half);
-        }
-        Vector3 OnSegment(Vector3 p)
-        {
-            Vector3 a, b;
-            Segment(out a, out b);
-            var ab = b - a;
-            float t = ab.sqrMagnitude > 0 ? Mathf.Clamp01(Vector3.Dot(p - a, ab) / ab.sqrMagnitude) : 0f;
-            return a + ab * t;
-        }
-
-        internal override Vector3 WorldCenter { get { return transform.TransformPoint(center); } }
-        internal override float BoundingRadius { get { return Mathf.Max(height * 0.5f, radius) * Scale; } }
-        internal override float Distance(Vector3 p) { return (p - OnSegment(p)).magnitude - radius * Scale; }
-        internal override Vector3 ClosestPoint(Vector3 p) { return BallPoint(OnSegment(p), radius * Scale, p); }
-        internal override void CopyFrom(Component original, Func<object, object> map)
-        {
-            base.CopyFrom(original, map);
-            var c = (CapsuleCollider)original;
-            center = c.center;
-            radius = c.radius;
-            height = c.height;
-            direction = c.direction;
-        }
     }
 
     /// <summary>A plain wheel: it drives, brakes and steers the rigidbody above it (see Physics.Step).</summary>
@@ -281,12 +246,10 @@ namespace UnityEngine
         internal static float groundFriction = 0.3f;
 
         static readonly HashSet<long> contacts = new HashSet<long>();
-        static readonly Dictionary<long, KeyValuePair<Collider, Collider>> pairs = new Dictionary<long, KeyValuePair<Collider, Collider>>();
 
         internal static void Reset()
         {
             contacts.Clear();
-            pairs.Clear();
             Collider.all.Clear();
             Rigidbody.all.Clear();
             Joint.all.Clear();
@@ -319,8 +282,7 @@ namespace UnityEngine
                 {
                     best = t;
                     found = true;
-                    var p = origin + dir * t;
-                    hitInfo = new RaycastHit { point = p, distance = t, collider = c, normal = (p - c.WorldCenter).normalized };
+                    hitInfo = new RaycastHit { point = origin + dir * t, collider = c };
                 }
             }
             return found;
@@ -473,19 +435,8 @@ namespace UnityEngine
             }
             foreach (var p in now)
                 Send(p.Value.Key, p.Value.Value, contacts.Contains(p.Key) ? "OnTriggerStay" : "OnTriggerEnter");
-            foreach (var key in contacts.ToArray())
-            {
-                if (now.ContainsKey(key)) continue;
-                KeyValuePair<Collider, Collider> p;
-                if (pairs.TryGetValue(key, out p) && p.Key && p.Value) Send(p.Key, p.Value, "OnTriggerExit");
-            }
             contacts.Clear();
-            pairs.Clear();
-            foreach (var p in now)
-            {
-                contacts.Add(p.Key);
-                pairs[p.Key] = p.Value;
-            }
+            contacts.UnionWith(now.Keys);
         }
 
         static bool Overlaps(Collider a, Collider b)

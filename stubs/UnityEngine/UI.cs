@@ -35,12 +35,10 @@ namespace UnityEngine.UI
     public class Image : MonoBehaviour
     {
         public float fillAmount = 1f;
-        public Color color = Color.white;
     }
 
     public class Text : MonoBehaviour
     {
         public string text = "";
-        public Color color = Color.white;
     }
 }
