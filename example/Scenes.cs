@@ -383,12 +383,14 @@ namespace Calretro.Example
         }
 
         /// <summary>
-        /// Clicks the Button on go, or on the child at path under it.
+        /// Clicks the Button on go, or on the child at path under it, as a player can: only while
+        /// its object is active in the hierarchy.
         /// </summary>
         public static void Click(GameObject go, string path = null)
         {
             var t = path == null ? go.transform : go.transform.FindChild(path);
-            t.GetComponent<Button>().onClick.Invoke();
+            if (t.gameObject.activeInHierarchy)
+                t.GetComponent<Button>().onClick.Invoke();
         }
 
         /// <summary>

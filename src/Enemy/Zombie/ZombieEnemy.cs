@@ -91,7 +91,7 @@ namespace Calretro.Game.Enemy.Zombie
 		{
 			get
 			{
-				if (Guy == null || Guy.IsDie)
+				if(Guy == null || Guy.IsDie)
 				{
 					return false;
 				}
@@ -118,7 +118,7 @@ namespace Calretro.Game.Enemy.Zombie
 
 		public void Update()
 		{
-			if (states)
+			if(states)
 			{
 				states.Update();
 			}
@@ -127,7 +127,7 @@ namespace Calretro.Game.Enemy.Zombie
 
 		public void OnTriggerEnter(Collider other)
 		{
-			if (other.gameObject.layer == LayersManager.LAYER_INDEX_PLAYER)
+			if(other.gameObject.layer == LayersManager.LAYER_INDEX_PLAYER)
 			{
 				isHitMe = true;
 			}

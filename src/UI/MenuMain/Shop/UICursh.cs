@@ -1,9 +1,9 @@
 /*
- * Shop item for a rear weapon on a chain, equipped through PreferencesManager.curshAttach. Awake
- * also creates its BCursheAttach equip button. OnCheckPrices shows the owned look when
+ * Shop item for a rear weapon on a chain, equipped through PreferencesManager.curshAttach. Awake also
+ * creates its BCursheAttach equip button. OnCheckPrices shows the owned look when
  * PreferencesManager.IsUnlockCursh answers true and the locked look otherwise. The buy click
- * charges the price through UnlockCursh when the coins cover it, plays the buy animation and has
- * the shop check every item again; the attach click flips the equip state and does the same.
+ * charges the price through UnlockCursh, plays the buy animation and has the shop check every item
+ * again; the attach click flips the equip state and does the same.
  */
 using Calretro.Game.Preferences;
 
@@ -20,12 +20,9 @@ namespace Calretro.Game.UI.MenuMain.Shop
         /// </summary>
         public override void BClick()
         {
-            if(price <= PreferencesManager.instance.coinsCount)
-            {
-                PreferencesManager.instance.UnlockCursh(this);
-                StartCoroutine(BuyShow());
-                bAttach.shop.OnCheckAll();
-            }
+            PreferencesManager.instance.UnlockCursh(this);
+            StartCoroutine(BuyShow());
+            bAttach.shop.OnCheckAll();
         }
         /// <summary>
         /// Событие аттача.

@@ -1,9 +1,9 @@
 /*
  * Shop item for a gun, equipped through PreferencesManager.gAttach. Awake also creates its BAttach
  * equip button. OnCheckPrices shows the owned look when PreferencesManager.IsUnlockG answers true
- * and the locked look otherwise. The buy click charges the price through UnlocG when the coins
- * cover it, plays the buy animation and has the shop check every item again; the attach click
- * flips the equip state and does the same.
+ * and the locked look otherwise. The buy click charges the price through UnlocG, plays the buy
+ * animation and has the shop check every item again; the attach click flips the equip state and
+ * does the same.
  */
 using Calretro.Game.Preferences;
 
@@ -20,12 +20,9 @@ namespace Calretro.Game.UI.MenuMain.Shop
         /// </summary>
         public override void BClick()
         {
-            if(price <= PreferencesManager.instance.coinsCount)
-            {
-                PreferencesManager.instance.UnlocG(this);
-                StartCoroutine(BuyShow());
-                bAttach.shop.OnCheckAll();
-            }
+            PreferencesManager.instance.UnlocG(this);
+            StartCoroutine(BuyShow());
+            bAttach.shop.OnCheckAll();
         }
         /// <summary>
         /// Событие аттача.

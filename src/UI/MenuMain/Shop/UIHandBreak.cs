@@ -2,8 +2,8 @@
  * Shop item for the hand brake, equipped through PreferencesManager.handBreakAttach. Awake also
  * creates its BHandBreak equip button. OnCheckPrices shows the owned look when
  * PreferencesManager.isUnlockHandBreak answers true and the locked look otherwise. The buy click
- * charges the price through UnlockHandBreak when the coins cover it, plays the buy animation and
- * has the shop check every item again; the attach click flips the equip state and does the same.
+ * charges the price through UnlockHandBreak, plays the buy animation and has the shop check every
+ * item again; the attach click flips the equip state and does the same.
  */
 using Calretro.Game.Preferences;
 
@@ -20,12 +20,9 @@ namespace Calretro.Game.UI.MenuMain.Shop
         /// </summary>
         public override void BClick()
         {
-            if(price <= PreferencesManager.instance.coinsCount)
-            {
-                PreferencesManager.instance.UnlockHandBreak(this);
-                StartCoroutine(BuyShow());
-                bAttach.shop.OnCheckAll();
-            }
+            PreferencesManager.instance.UnlockHandBreak(this);
+            StartCoroutine(BuyShow());
+            bAttach.shop.OnCheckAll();
         }
         /// <summary>
         /// Событие аттача.

@@ -2,8 +2,8 @@
  * Shop item for a knife, equipped through PreferencesManager.knifeAttach. Awake also creates its
  * BKnifeAttach equip button. OnCheckPrices shows the owned look when
  * PreferencesManager.IsUnlockKnife answers true and the locked look otherwise. The buy click
- * charges the price through UnlockKnife when the coins cover it, plays the buy animation and has
- * the shop check every item again; the attach click flips the equip state and does the same.
+ * charges the price through UnlockKnife, plays the buy animation and has the shop check every item
+ * again; the attach click flips the equip state and does the same.
  */
 using Calretro.Game.Preferences;
 
@@ -20,12 +20,9 @@ namespace Calretro.Game.UI.MenuMain.Shop
         /// </summary>
         public override void BClick()
         {
-            if(price <= PreferencesManager.instance.coinsCount)
-            {
-                PreferencesManager.instance.UnlockKnife(this);
-                StartCoroutine(BuyShow());
-                bAttach.shop.OnCheckAll();
-            }
+            PreferencesManager.instance.UnlockKnife(this);
+            StartCoroutine(BuyShow());
+            bAttach.shop.OnCheckAll();
         }
         /// <summary>
         /// Событие аттача.
