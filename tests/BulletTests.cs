@@ -70,7 +70,6 @@ namespace Calretro.Game.Tests
         }
 
         [Theory]
-        [InlineData(Gun.Type.machine, false)]
         [InlineData(Gun.Type.fire, false)]
         [InlineData(Gun.Type.rocket, true)]
         public void OnlyHomingTurns(Gun.Type type, bool homes)

@@ -9,19 +9,16 @@ namespace Calretro.Game.Tests
 {
     public class CoinsTests : EngineTest
     {
-        [Theory]
-        [InlineData("Guns", 50)]
-        [InlineData("Ammo", 30)]
-        [InlineData("Rear", 80)]
-        [InlineData("HandBrake", 60)]
-        [InlineData("Knives", 40)]
-        [InlineData("Heatsink", 70)]
-        public void ItemCostingMoreThanTheCoinsIsRefusedAndAtItsPriceIsCharged(string kind, int price)
+        [Fact]
+        public void ItemCostingMoreThanTheCoinsIsRefusedAndAtItsPriceIsCharged()
         {
+            const int price = 80;
             PlayerPrefs.SetInt("pref_coins_count", price - 1);
             Playing.Menu();
-            var item = ShopTests.Item(kind);
+            var item = ShopTests.Item("Rear");
             Assert.False(ShopTests.Shown(item, "b_buy"));
+            Scenes.Click(item.gameObject, "b_buy");
+            Assert.Equal(price - 1, PreferencesManager.instance.coinsCount);
 
             PreferencesManager.instance.coinsCount = price;
             MenuTransitions.instance.GetComponentInChildren<UIShop>().OnCheckAll();

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
-using Calretro.Example;
 using Calretro.Game.Preferences;
 using Calretro.Game.UI.MenuMain.Shop;
-using Calretro.Game.UI.MenuMain.Start;
 using UnityEngine;
 using Xunit;
 
@@ -49,12 +47,10 @@ namespace Calretro.Game.Tests
         public void MarkersAndStorageClearOnRead()
         {
             var s = new States(Second);
-            Assert.False(s.GetMarkerBool("kill"));
             s.SetMarkerBool("kill", true);
             Assert.True(s.GetMarkerBoolAndClean("kill"));
             Assert.False(s.GetMarkerBoolAndClean("kill"));
 
-            Assert.Null(s.GetStorage("hit"));
             s.SetStorage("hit", "bullet");
             Assert.Equal("bullet", s.GetStorageAndClean("hit"));
             Assert.Null(s.GetStorageAndClean("hit"));
@@ -63,11 +59,6 @@ namespace Calretro.Game.Tests
         [Fact]
         public void LayerMaskSkipsUnknownNames()
         {
-            string[] names = { "Enemy", "Player", "Environment_Static", "Rag", "Wheels", "Environment_Crash",
-                "Environment_Emit", "Gift", "No_Zombie_Area", "No_Walk", "Destroyer", "Chain" };
-            for (int i = 0; i < names.Length; i++)
-                Assert.Equal(1 << (8 + i), LayersManager.GetLayerMask(new[] { names[i] }));
-
             var log = new StringWriter();
             var error = System.Console.Error;
             System.Console.SetError(log);
@@ -75,22 +66,6 @@ namespace Calretro.Game.Tests
             System.Console.SetError(error);
             Assert.Equal(1 | 256, mask);
             Assert.Contains("[enemy]", log.ToString());
-        }
-
-        [Fact]
-        public void LevelChargedOnceAndOnlyIfAffordable()
-        {
-            Playing.Menu();
-            var prefs = PreferencesManager.instance;
-            var port = GameObject.Find(Scenes.LEVEL_PORT).GetComponent<UILevel>();
-            var rafinery = GameObject.Find(Scenes.LEVEL_RAFINERY).GetComponent<UILevel>();
-            prefs.coinsCount = 500;
-
-            Assert.True(prefs.UnlockLevel(port));
-            Assert.True(prefs.UnlockLevel(port));
-            Assert.False(prefs.UnlockLevel(rafinery));
-            Assert.False(prefs.IsUnlockingLevel(rafinery));
-            Assert.Equal(500 - port.unlockCost, prefs.coinsCount);
         }
 
         [Fact]

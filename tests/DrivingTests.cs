@@ -8,11 +8,6 @@ namespace Calretro.Game.Tests
 
     public class DrivingTests : EngineTest
     {
-        static WheelCollider Wheel(Car car, string name)
-        {
-            return car.transform.FindChild(Car.WHEELS + "/" + name).GetComponent<WheelCollider>();
-        }
-
         [Fact]
         public void InputDrivesAndSteersUntilTheCarIsStuck()
         {

@@ -15,5 +15,10 @@ namespace Calretro.Game.Tests
             Random.seed = 1;
             Calretro.Example.Scenes.RegisterAll();
         }
+
+        protected static WheelCollider Wheel(Calretro.Game.Car.Car car, string name)
+        {
+            return car.transform.FindChild(Calretro.Game.Car.Car.WHEELS + "/" + name).GetComponent<WheelCollider>();
+        }
     }
 }

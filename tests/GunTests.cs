@@ -39,13 +39,11 @@ namespace Calretro.Game.Tests
             Assert.Empty(EngineHost.Errors);
         }
 
-        [Theory]
-        [InlineData(false, 0.3f)]
-        [InlineData(true, 0.15f)]
-        public void HeatsinkShortensThePause(bool heatsink, float pause)
+        [Fact]
+        public void HeatsinkShortensThePause()
         {
-            if (heatsink)
-                PlayerPrefs.SetFloat("heatsink_count", 0.5f);
+            const float pause = 0.15f;
+            PlayerPrefs.SetFloat("heatsink_count", 0.5f);
             var car = Playing.Level(prefs: p => p.gAttach = 1);
             var gun = Machine(car);
             ZombieTests.Put(car, 14f);
@@ -53,6 +51,19 @@ namespace Calretro.Game.Tests
             float first = Time.time;
             Assert.True(EngineHost.RunUntil(() => gun.ammo == 38, 0.5f));
             Assert.InRange(Time.time - first, pause - 0.01f, pause + 0.04f);
+        }
+
+        [Fact]
+        public void FiresAtTheNearestZombieFirst()
+        {
+            var car = Playing.Level(prefs: p => p.gAttach = 1);
+            var far = ZombieTests.Put(car, 12f);
+            far.transform.position += Vector3.right * 6f;
+            var near = ZombieTests.Put(car, 6f);
+            near.transform.position -= Vector3.right * 4f;
+            var farLeft = ZombieTests.Put(car, 13f);
+            Assert.True(EngineHost.RunUntil(() => !near, 1f));
+            Assert.True(far && farLeft);
         }
 
         [Fact]

@@ -9,11 +9,6 @@ namespace Calretro.Game.Tests
 
     public class HandBrakeTests : EngineTest
     {
-        static WheelCollider Wheel(Car car, string name)
-        {
-            return car.transform.FindChild(Car.WHEELS + "/" + name).GetComponent<WheelCollider>();
-        }
-
         [Fact]
         public void HandBrakeBrakesWhileTheGaugeLastsAndTheGaugeRefills()
         {

@@ -39,6 +39,20 @@ namespace Calretro.Game.Tests
             EngineHost.Run(0.2f);
             Assert.True(gameOver.activeSelf);
             Assert.False(gun.activeSelf);
+            Assert.False(car.transform.FindChild("Guns").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void StuckRunKeepsTheGunShownAndSilent()
+        {
+            var car = Playing.Level(prefs: p => p.gAttach = 1);
+            Assert.True(EngineHost.RunUntil(() => car.IsDie, 3.5f));
+            var gun = car.transform.FindChild("Guns/machine").GetComponent<Calretro.Game.Car.Guns.Gun>();
+            int ammo = gun.ammo;
+            ZombieTests.Put(car, 8f);
+            EngineHost.Run(1f);
+            Assert.True(gun.gameObject.activeInHierarchy);
+            Assert.Equal(ammo, gun.ammo);
         }
 
         [Theory]

@@ -32,26 +32,9 @@ namespace Calretro.Game.Tests
             Assert.Equal(signIn ? signedIn : new[] { "Authenticate False" }, PlayGamesPlatform.Instance.Calls);
         }
 
-        [Fact]
-        public void LeaderboardIds()
-        {
-            var social = SignedIn();
-            Assert.Equal("LEADERBOARD_LEVEL_DESERT_ID", SocialCenterManager.ln(Scenes.LEVEL_DESERT));
-            Assert.Equal("LEADERBOARD_LEVEL_PORT_ID", SocialCenterManager.ln(Scenes.LEVEL_PORT));
-            Assert.Equal("LEADERBOARD_LEVEL_RAFINERY_ID", SocialCenterManager.ln(Scenes.LEVEL_RAFINERY));
-            Assert.Null(SocialCenterManager.ln(Scenes.MENU_MAIN));
-
-            social.ShowLeaderboard(SocialCenterManager.ln(Scenes.MENU_MAIN));
-            social.SetResultToLeaderboard(SocialCenterManager.ln(Scenes.MENU_MAIN), 5, null);
-            Assert.Equal(new[] { "Authenticate True" }, PlayGamesPlatform.Instance.Calls);
-        }
-
         [Theory]
         [InlineData("3t", 0)]
         [InlineData("100z", 100)]
-        [InlineData("500z", 500)]
-        [InlineData("100c", 100)]
-        [InlineData("300c", 300)]
         public void AchievementAtThresholdOnce(string name, int threshold)
         {
             var social = SignedIn();

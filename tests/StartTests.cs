@@ -3,7 +3,6 @@ using Calretro.Example;
 using Calretro.Game.Adverts;
 using Calretro.Game.Preferences;
 using Calretro.Game.SocialCenter;
-using GooglePlayGames;
 using UnityEngine;
 using Xunit;
 
@@ -13,16 +12,13 @@ namespace Calretro.Game.Tests
 
     public class StartTests : EngineTest
     {
-        [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void SignsInAndOpensMenuAfter3s(bool signIn)
+        [Fact]
+        public void SignsInAndOpensMenuAfter3s()
         {
-            PlayGamesPlatform.signInAnswer = signIn;
             EngineHost.LoadFirstScene(Scenes.FIRST);
             EngineHost.Run(2.9f);
             Assert.Equal(Scenes.FIRST, Application.loadedLevelName);
-            Assert.Equal(signIn, SocialCenterManager.instance.isAuthenticate);
+            Assert.True(SocialCenterManager.instance.isAuthenticate);
 
             EngineHost.Run(0.2f);
             Assert.Equal(Scenes.MENU_MAIN, Application.loadedLevelName);

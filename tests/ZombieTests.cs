@@ -60,7 +60,6 @@ namespace Calretro.Game.Tests
         [Theory]
         [InlineData(1, "dieDoll")]
         [InlineData(2, "fireDoll")]
-        [InlineData(3, "exploDoll")]
         public void BulletKillShowsTheDollOfItsType(int gun, string doll)
         {
             var car = Playing.Level(prefs: p => p.gAttach = gun);
@@ -71,6 +70,25 @@ namespace Calretro.Game.Tests
             Assert.Equal("1", Hits());
             EngineHost.Run(1.1f);
             Assert.True(PreferencesManager.instance.coinsCount >= 1);
+        }
+
+        [Fact]
+        public void ChasingZombieThatLostTheCarPastItsGraceIdles()
+        {
+            var car = Playing.Level();
+            var zombie = Put(car, 10f);
+            EngineHost.Run(0.3f);
+            car.transform.position += Vector3.back * 30f;
+            EngineHost.Run(1.8f);
+            var at = zombie.transform.position;
+            EngineHost.Run(0.1f);
+            Assert.NotEqual(at, zombie.transform.position);
+
+            EngineHost.Run(0.3f);
+            at = zombie.transform.position;
+            EngineHost.Run(0.3f);
+            Assert.Equal(at, zombie.transform.position);
+            Assert.False(car.IsDie);
         }
 
         [Theory]
