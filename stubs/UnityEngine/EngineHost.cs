@@ -2,7 +2,7 @@
  * Stand-in for Unity (the engine's player loop and scene loading): the host's side of the stand-in engine. It keeps
  * the scene's objects, runs Awake/OnEnable/Start/FixedUpdate/Update/LateUpdate, coroutines, end-of-frame Destroy and
  * scene loads through builders that the host registers (Unity scenes are assets, so the host builds them in code).
- * Plain: one global state, no renderer.
+ * Plain: one global state, no renderer. Only what src/ and the host (the example and the tests) call.
  */
 using System;
 using System.Collections;

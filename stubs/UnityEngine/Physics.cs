@@ -3,6 +3,7 @@
  * raycasts and overlap tests; each fixed step moves rigidbodies by their velocity (gravity onto a plain ground at
  * y = 0), lets wheel colliders push, brake and turn their body, lets joints drag their body after the connected one,
  * and sends trigger messages for overlapping pairs. Bodies pass through each other: there is no collision response.
+ * Only what src/ and the host call.
  */
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
 /*
  * Stand-in for Unity (UnityEngine.Social and UnityEngine.SocialPlatforms): the static Social facade over the active
- * platform, which the game activates before any call.
+ * platform, which the game activates before any call. Only what src/ and the host call.
  */
 using System;
 

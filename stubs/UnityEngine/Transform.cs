@@ -1,6 +1,6 @@
 /*
- * Stand-in for Unity (UnityEngine.Transform): a plain position/rotation/scale hierarchy, with the members src/ calls,
- * the old FindChild among them (paths such as "frame/refill" too).
+ * Stand-in for Unity (UnityEngine.Transform): a plain position/rotation/scale hierarchy, with the members src/ and
+ * the host call, the old FindChild among them (paths such as "frame/refill" too).
  */
 using System.Collections;
 using System.Collections.Generic;
