@@ -10,7 +10,7 @@ namespace Calretro.Game.Tests
 
     public class GunTests : EngineTest
     {
-        static Gun Machine(Car car)
+        public static Gun Machine(Car car)
         {
             return car.transform.FindChild("Guns/machine").GetComponent<Gun>();
         }

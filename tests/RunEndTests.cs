@@ -47,7 +47,7 @@ namespace Calretro.Game.Tests
         {
             var car = Playing.Level(prefs: p => p.gAttach = 1);
             Assert.True(EngineHost.RunUntil(() => car.IsDie, 3.5f));
-            var gun = car.transform.FindChild("Guns/machine").GetComponent<Calretro.Game.Car.Guns.Gun>();
+            var gun = GunTests.Machine(car);
             int ammo = gun.ammo;
             ZombieTests.Put(car, 8f);
             EngineHost.Run(1f);
