@@ -49,6 +49,16 @@ namespace Calretro.Game.Tests
         }
 
         [Fact]
+        public void BannerBackWhenInterstitialHasNoFill()
+        {
+            EngineHost.LoadFirstScene(Scenes.FIRST);
+            EngineHost.Tick();
+            InterstitialAd.noFill = true;
+            AdvertAdmob.instance.ShowInterstitial();
+            Assert.True(BannerView.Made.Single().IsVisible);
+        }
+
+        [Fact]
         public void VideoCachedAndRewarded()
         {
             var video = Cache("cancel");

@@ -86,7 +86,8 @@ namespace Calretro.Game.Adverts
 
         private void RequestInterstitial()
         {
-            // The banner stays hidden while the interstitial is up.
+            // The banner stays hidden while the interstitial is up, and comes back when the ad
+            // closes or fails to load.
             if (banner != null) banner.Hide();
 
             // An existing ad is shown only once loaded; while a load is pending, nothing happens
@@ -102,6 +103,7 @@ namespace Calretro.Game.Adverts
                         interstitial.Show();
                 };
                 interstitial.AdFailedToLoad += (sender, e) => {
+                    if (banner != null) banner.Show();
                     DestroyInterstitial();
                 };
 

@@ -1,6 +1,7 @@
 /*
- * Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api): no network and no ads. A load always succeeds and raises
- * its loaded event at once; each view keeps whether it is shown, and the host closes an interstitial with Close().
+ * Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api): no network and no ads. A load succeeds and raises its
+ * loaded event at once, unless the host says an interstitial has no fill; each view keeps whether it is shown, and the
+ * host closes an interstitial with Close().
  * Only what src/ and the host call.
  */
 using System;
@@ -58,14 +59,15 @@ namespace GoogleMobileAds.Api
         /// <summary>Every interstitial made, so that a run can see them.</summary>
         public static readonly List<InterstitialAd> Made = new List<InterstitialAd>();
 
+        /// <summary>Host only: no ad to fill, so a load fails.</summary>
+        public static bool noFill;
+
         bool loaded;
 
         public bool IsShown { get; private set; }
 
         public event EventHandler<EventArgs> AdLoaded;
-#pragma warning disable CS0067 // a load never fails here
         public event EventHandler<AdFailedToLoadEventArgs> AdFailedToLoad;
-#pragma warning restore CS0067
         public event EventHandler<EventArgs> AdClosing;
         public event EventHandler<EventArgs> AdClosed;
 
@@ -76,6 +78,10 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
+            if (noFill) {
+                if (AdFailedToLoad != null) AdFailedToLoad(this, new AdFailedToLoadEventArgs());
+                return;
+            }
             loaded = true;
             if (AdLoaded != null) AdLoaded(this, EventArgs.Empty);
         }
@@ -96,6 +102,7 @@ namespace GoogleMobileAds.Api
         {
             Made.Clear();
             BannerView.Made.Clear();
+            noFill = false;
         }
     }
 }
