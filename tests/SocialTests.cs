@@ -54,5 +54,15 @@ namespace Calretro.Game.Tests
             av.Invoke(social, null);
             Assert.Single(calls, report);
         }
+
+        [Fact]
+        public void CarReportsThreeSecondsOnceWhenRefused()
+        {
+            PlayGamesPlatform.progressAnswer = false;
+            Playing.Level();
+            Input.SetAxis("Vertical", 1f);
+            EngineHost.Run(4f);
+            Assert.Single(PlayGamesPlatform.Instance.Calls, "ReportProgress ACHIEVEMENT_3T_ID 100");
+        }
     }
 }

@@ -437,8 +437,8 @@ namespace Calretro.Game.Car {
         /// move state
         /// </summary>
         private IEnumerator<bool> StMove() {
-            // The preference is read once when the move state begins; the Av3t call below depends
-            // on that value and on 3 seconds spent in this state.
+            // The preference is read once when the move state begins; if it is false, Av3t is
+            // called once, after 3 seconds spent in this state.
             bool isAv = PreferencesManager.instance.isAv3t;
             var liveTime = Time.time;
             while (true) {
@@ -503,6 +503,7 @@ namespace Calretro.Game.Car {
 
                 if (!isAv && (Time.time - liveTime >= 3)) {
                     SocialCenterManager.instance.Av3t();
+                    isAv = true;
                 }
                 // Yields once per frame; the loop ends only through one of the breaks above after
                 // a new state is set.

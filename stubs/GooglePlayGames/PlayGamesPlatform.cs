@@ -1,7 +1,8 @@
 /*
  * Stand-in for Google Play Games (GooglePlayGames): no sign-in service. Activate makes it Social.Active; sign-in answers
- * from a host setting (signed in by default); scores and achievements are accepted while signed in and recorded, with
- * the UI calls, so that a run can see them. Only what src/ and the host call.
+ * from a host setting (signed in by default); scores and achievements are accepted while signed in (an achievement
+ * unless a host setting refuses it) and recorded, with the UI calls, so that a run can see them. Only what src/ and the
+ * host call.
  */
 using System;
 using System.Collections.Generic;
@@ -14,6 +15,9 @@ namespace GooglePlayGames
     {
         /// <summary>Host only: what sign-in answers.</summary>
         public static bool signInAnswer = true;
+
+        /// <summary>Host only: what an achievement report answers while signed in.</summary>
+        public static bool progressAnswer = true;
 
         static PlayGamesPlatform instance;
 
@@ -47,7 +51,7 @@ namespace GooglePlayGames
         public void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
             Calls.Add("ReportProgress " + achievementID + " " + progress);
-            if (callback != null) callback(authenticated);
+            if (callback != null) callback(authenticated && progressAnswer);
         }
 
         public void ShowAchievementsUI() { Calls.Add("ShowAchievementsUI"); }
@@ -57,6 +61,7 @@ namespace GooglePlayGames
         {
             instance = null;
             signInAnswer = true;
+            progressAnswer = true;
         }
     }
 }
