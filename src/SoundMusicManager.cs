@@ -176,6 +176,12 @@ namespace Calretro.Game
                     break;
                 }
 
+                if(volumeDir == VolumeDirection.downAndDestroy)
+                {
+                    states.SetState(StTurnDownAndDestroy);
+                    break;
+                }
+
                 yield return true;
             }
         }
@@ -221,7 +227,7 @@ namespace Calretro.Game
             }
 
             // The track is paused rather than stopped, and volumeDir is reset so StIsDown waits
-            // for a new OnVolumeUp.
+            // for a new OnVolumeUp or OnVolumeDownAndDestroy.
             volumeDir = VolumeDirection.done;
             currentVolumeTime = 0f;
             music.Pause();

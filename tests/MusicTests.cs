@@ -32,6 +32,19 @@ namespace Calretro.Game.Tests
         }
 
         [Fact]
+        public void DestroyedWhenAskedAfterFadingDown()
+        {
+            SoundMusicManager music = null;
+            EngineHost.Build(() => music = Scenes.Music());
+            EngineHost.Tick(2);
+            music.OnVolumeDown();
+            EngineHost.Run(1.5f);
+            music.OnVolumeDownAndDestroy();
+            EngineHost.Tick(3);
+            Assert.True(music == null);
+        }
+
+        [Fact]
         public void NextManagerTakesOver()
         {
             Playing.Menu();
