@@ -14,6 +14,7 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point { get; internal set; }
+        public float distance { get; internal set; }
         public Collider collider { get; internal set; }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
@@ -283,7 +284,7 @@ namespace UnityEngine
                 {
                     best = t;
                     found = true;
-                    hitInfo = new RaycastHit { point = origin + dir * t, collider = c };
+                    hitInfo = new RaycastHit { point = origin + dir * t, distance = t, collider = c };
                 }
             }
             return found;

@@ -69,8 +69,8 @@ namespace Calretro.Game.Car.CrushBullet {
         /// for draw in inspector
         /// </summary>
         public void OnDrawGizmos() {
-            // For drawing, a capsule uses 0.35 of its height as the radius; a sphere uses its own
-            // radius.
+            // For drawing, a capsule uses half its height as the radius, as Awake does for hits; a
+            // sphere uses its own radius.
             SphereCollider colisph = GetComponent<Collider>() as SphereCollider;
             if (colisph != null) {
                 colliRadius = colisph.radius;
@@ -78,7 +78,7 @@ namespace Calretro.Game.Car.CrushBullet {
             } else {
                 CapsuleCollider colicap = GetComponent<Collider>() as CapsuleCollider;
                 if (colicap != null) {
-                    colliRadius = colicap.height * 0.35f;
+                    colliRadius = colicap.height * 0.5f;
                     colliPosition = colicap.center;
                 }
             }
@@ -191,15 +191,16 @@ namespace Calretro.Game.Car.CrushBullet {
                 body.velocity = lastSpeed.Value;
                 lastSpeed = null;
             }
-            // There is no chain to measure before Awake finds one, or after OnDisconnect clears
-            // it.
+            // There is no chain to measure before Awake finds one, or after the break or
+            // OnDisconnect clears it.
             if (lastJoint == null) {
                 return;
             }
             float distance = chainDistance;
-            // Past the break length, the last joint lets go and the break effects start.
+            // Past the break length, the last joint lets go, once, and the break effects start.
             if (distance > firstDistanceChain) {
                 lastJoint.connectedBody = null;
+                lastJoint = null;
                 StartCoroutine(ShowFx());
                 return;
             }

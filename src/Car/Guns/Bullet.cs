@@ -69,9 +69,15 @@ namespace Calretro.Game.Car.Guns
             // line.
             var posBullet = (RAY_LEFT * direction).normalized * radius + pos;
             var posBullet2 = (RAY_RIGHT * direction).normalized * radius + pos;
-            // The || skips the second ray when the first hits, so hitInfo holds the left-side hit
-            // whenever there is one.
-            if (Physics.Raycast(posBullet, direction, out hitInfo, 99999f, LayersManager.LAYER_MASK_ENEMY | LayersManager.LAYER_MASK_ENVIRONMENT_CRASH | LayersManager.LAYER_MASK_ENVIRONMENT_STATIC) || Physics.Raycast(posBullet2, direction, out hitInfo, 99999f, LayersManager.LAYER_MASK_ENEMY | LayersManager.LAYER_MASK_ENVIRONMENT_CRASH | LayersManager.LAYER_MASK_ENVIRONMENT_STATIC))
+            // Both rays are cast, and hitInfo holds the nearer of their hits.
+            RaycastHit hitInfo2;
+            bool isHit = Physics.Raycast(posBullet, direction, out hitInfo, 99999f, LayersManager.LAYER_MASK_ENEMY | LayersManager.LAYER_MASK_ENVIRONMENT_CRASH | LayersManager.LAYER_MASK_ENVIRONMENT_STATIC);
+            if (Physics.Raycast(posBullet2, direction, out hitInfo2, 99999f, LayersManager.LAYER_MASK_ENEMY | LayersManager.LAYER_MASK_ENVIRONMENT_CRASH | LayersManager.LAYER_MASK_ENVIRONMENT_STATIC) && (!isHit || hitInfo2.distance < hitInfo.distance))
+            {
+                hitInfo = hitInfo2;
+                isHit = true;
+            }
+            if (isHit)
             {
                 var collPos = hitInfo.point;
                 // Distance is measured on the flat plane, since both points drop to y 0.
