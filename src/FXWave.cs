@@ -5,7 +5,7 @@
  */
 using UnityEngine;
 
-[ RequireComponent(typeof(Plane))]
+[ RequireComponent(typeof(MeshFilter))]
 [ AddComponentMenu("Scripts/FX/FXWave")]
 public class FXWave : MonoBehaviour
 {

@@ -10,7 +10,7 @@ namespace Calretro.Game
     
     public class LayersManager
     {
-		public const int LAYER_INDEX_DEFAULT = 1;
+		public const int LAYER_INDEX_DEFAULT = 0;
         public const int LAYER_INDEX_ENEMY = 8;
         public const int LAYER_INDEX_PLAYER = 9;
         public const int LAYER_INDEX_ENVIRONMENT_STATIC = 10;

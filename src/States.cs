@@ -199,7 +199,8 @@ namespace Calretro.Game
         
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Hashes the running state, as Equals compares it.
+            return currentState == null ? 0 : currentState.GetHashCode();
         }
 
         /// <summary>
@@ -216,7 +217,7 @@ namespace Calretro.Game
         /// </summary>
         public static bool operator ==(States s, StateMethod m)
         {
-            if(m == null || s == (StateMethod)null)
+            if(m == null || (object)s == null)
                 return false;
 
             return s.currentState == m;
@@ -224,7 +225,7 @@ namespace Calretro.Game
 
         public static bool operator !=(States s, StateMethod m)
         {
-            if(s == (StateMethod)null || m == null)
+            if((object)s == null || m == null)
                 return true;
 
             return s.currentState != m;

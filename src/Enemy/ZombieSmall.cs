@@ -223,7 +223,7 @@ namespace Calretro.Game.Enemy
 				
 				walk.blendMode = AnimationBlendMode.Blend;
 				walk.speed = animSpeedWalk;
-				idle.weight = 0.5f;
+				walk.weight = 0.5f;
 				
 				// The single yield lets the animation setup finish before StIdle takes over on the
 				// next step.

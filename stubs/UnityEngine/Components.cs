@@ -239,7 +239,4 @@ namespace UnityEngine
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawRay(Vector3 from, Vector3 direction) { }
     }
-
-    /// <summary>Named only by FXWave's RequireComponent.</summary>
-    public struct Plane { }
 }
