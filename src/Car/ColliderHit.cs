@@ -72,11 +72,11 @@ namespace Calretro.Game.Car {
             GameObject zombie = other.gameObject;
             // An object on both layer checks would set both flags, but a single object has only
             // one layer, so at most one branch runs per contact.
-            if (zombie.layer == 10) {
+            if (zombie.layer == LayersManager.LAYER_INDEX_ENVIRONMENT_STATIC) {
                 IsHit = true;
                 CurrentHitObject = zombie;
             }
-            if (zombie.layer == 13) {
+            if (zombie.layer == LayersManager.LAYER_INDEX_ENVIRONMENT_CRASH) {
                 IsHitCrash = true;
                 CurrentHitCrashObject = zombie;
             }

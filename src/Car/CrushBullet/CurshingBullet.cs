@@ -163,12 +163,12 @@ namespace Calretro.Game.Car.CrushBullet {
                 int currentLayer = 0;
                 for (int i = 0, nax = objs.Length; i < nax; i++) {
                     currentLayer = objs[i].gameObject.layer;
-                    if (currentLayer == 8) {
+                    if (currentLayer == LayersManager.LAYER_INDEX_ENEMY) {
                         // Layer 8 gets the direction, a force of speed × 0.015 and the weapon's
                         // power: at 20 units/s the force is 0.3.
                         objs[i].GetComponent<UnitBase>().OnHit(velocityForCore, hitForce * HIT_FORCE_MULTIPLER, power, Guns.Bullet.Type.normal);
                     } else
-                    if (currentLayer == 13) {
+                    if (currentLayer == LayersManager.LAYER_INDEX_ENVIRONMENT_CRASH) {
                         // Layer 13 gets a vector of the direction times half the speed: at 20
                         // units/s its horizontal length is 10.
                         objs[i].GetComponent<UnitBase>().OnHit(velocityForCore * (hitForce * 0.5f), Guns.Bullet.Type.normal);

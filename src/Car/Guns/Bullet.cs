@@ -91,7 +91,7 @@ namespace Calretro.Game.Car.Guns
                 {
                     // Colliders on layer 8 get the zombie effect and take damage through
                     // UnitBase.OnHit, and every other hit only shows the showHitUnit effect.
-                    if (hitInfo.collider.gameObject.layer == 8)
+                    if (hitInfo.collider.gameObject.layer == LayersManager.LAYER_INDEX_ENEMY)
                     {
                         if (showHitZombie)
                         {

@@ -93,7 +93,7 @@ public class LaserManager : MonoBehaviour {
 
     private void HitUnit(GameObject gObject, Vector3 direction, float force) {
         // Only layers 9 and 13 react; anything else ends the beam without effect.
-        if (gObject.layer == 9 || gObject.layer == 13) {
+        if (gObject.layer == LayersManager.LAYER_INDEX_PLAYER || gObject.layer == LayersManager.LAYER_INDEX_ENVIRONMENT_CRASH) {
             var node = hitList.Find(gObject);
             
             // An object already in hitList is skipped, so a beam resting on a target for many
@@ -101,10 +101,10 @@ public class LaserManager : MonoBehaviour {
             if (node == null || node.Value == null) {
                 hitList.AddFirst(gObject);
 
-                if (gObject.layer == 13) {
+                if (gObject.layer == LayersManager.LAYER_INDEX_ENVIRONMENT_CRASH) {
                     var u = gObject.GetComponent<UnitBase>();
                     u.OnHit(direction.normalized * force, laserType);
-                } else if (gObject.layer == 9) {
+                } else if (gObject.layer == LayersManager.LAYER_INDEX_PLAYER) {
                     // Layer 9 objects are expected to have a Car on their parent.
                     var car = gObject.transform.parent.GetComponent<Car.Car>();
 
