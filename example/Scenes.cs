@@ -108,7 +108,7 @@ namespace Calretro.Example
             Wire(Obj("b_options", start.transform, new Vector3(200, -300, 0)), transitions.GotoOptions);
             // the social buttons call the manager kept from the first scene
             Wire(Obj("b_leaderboard", start.transform, new Vector3(-200, 300, 0)), () =>
-                SocialCenterManager.instance.ShowLeaderboard(SocialCenterManager.ln(LEVEL_DESERT)));
+                SocialCenterManager.instance.ShowLeaderboard(SocialCenterManager.LeaderboardId(LEVEL_DESERT)));
             Wire(Obj("b_achievements", start.transform, new Vector3(200, 300, 0)), () =>
                 SocialCenterManager.instance.ShowAchievements());
 

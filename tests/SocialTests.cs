@@ -25,7 +25,7 @@ namespace Calretro.Game.Tests
             Playing.Menu();
             Scenes.Click(GameObject.Find("b_leaderboard"));
             Scenes.Click(GameObject.Find("b_achievements"));
-            SocialCenterManager.instance.SetResultToLeaderboard(SocialCenterManager.ln(Scenes.LEVEL_DESERT), 5, null);
+            SocialCenterManager.instance.SetResultToLeaderboard(SocialCenterManager.LeaderboardId(Scenes.LEVEL_DESERT), 5, null);
 
             var signedIn = new[] { "Authenticate True", "ShowLeaderboardUI LEADERBOARD_LEVEL_DESERT_ID",
                 "ShowAchievementsUI", "ReportScore LEADERBOARD_LEVEL_DESERT_ID 5" };

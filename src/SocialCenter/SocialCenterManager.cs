@@ -48,7 +48,7 @@ namespace Calretro.Game.SocialCenter
         /// </summary>
         public void ShowLeaderboard(string id)
         {
-            // A null id, as returned by ln for an unknown level, is ignored here rather than
+            // A null id, as returned by LeaderboardId for an unknown level, is ignored here rather than
             // passed to the plugin.
             if (!isAuthenticate || id == null)
                 return;
@@ -73,13 +73,13 @@ namespace Calretro.Game.SocialCenter
         /// SetResultToLeaderboard; any other name, including null, yields null, which both of those
         /// methods ignore.
         /// </summary>
-        public static string ln(string n)
+        public static string LeaderboardId(string level)
         {
-            if (n == "level_desert")
+            if (level == "level_desert")
                 return "LEADERBOARD_LEVEL_DESERT_ID";
-            if (n == "level_port")
+            if (level == "level_port")
                 return "LEADERBOARD_LEVEL_PORT_ID";
-            if (n == "level_rafinery")
+            if (level == "level_rafinery")
                 return "LEADERBOARD_LEVEL_RAFINERY_ID";
 
             return null;

@@ -83,7 +83,7 @@ namespace Calretro.Game.UI
                 best = hitCount;
                 PreferencesManager.instance.SetBestCountInLevel(level, best);
             }
-            SocialCenterManager.instance.SetResultToLeaderboard(SocialCenterManager.ln(level), best, (success)=>{});
+            SocialCenterManager.instance.SetResultToLeaderboard(SocialCenterManager.LeaderboardId(level), best, (success)=>{});
 
             SocialCenterManager.instance.Av100z();
             SocialCenterManager.instance.Av500z();
