@@ -57,7 +57,7 @@ namespace Calretro.Game.PuttRandomly
 		{
 			Rect r;
 			bool overlaps;
-			PrefabPut prefectPut;
+			PrefabPut prefabPut;
 			ArrangePrefabs arrPref;
 			IEnumerator<ArrangePrefabs> enm;
 
@@ -65,9 +65,9 @@ namespace Calretro.Game.PuttRandomly
 
 			for(int i = 0, cnt = prefabs.Length; i < cnt; i++)
 			{
-				prefectPut = prefabs[i];
+				prefabPut = prefabs[i];
 				// Copy count falls between amount and amountMax, as returned by Utils.RandomRange.
-				amountToPut = Utils.RandomRange(prefectPut.amount, prefectPut.amountMax);
+				amountToPut = Utils.RandomRange(prefabPut.amount, prefabPut.amountMax);
 
 				for (int ii = 0; ii < amountToPut; ii++)
 				{
@@ -75,7 +75,7 @@ namespace Calretro.Game.PuttRandomly
 					// up with fewer copies than amountToPut.
 					for (int iii = 0; iii < 15; iii++ )
 					{
-						r = prefectPut.GenerateRandomLocation(size);
+						r = prefabPut.GenerateRandomLocation(size);
 						overlaps = false;
 
 						enm = arrange.GetEnumerator();
@@ -91,7 +91,7 @@ namespace Calretro.Game.PuttRandomly
 
 						if (overlaps == false)
 						{
-							arrange.AddLast(new ArrangePrefabs(prefectPut, r, transform.position, size));
+							arrange.AddLast(new ArrangePrefabs(prefabPut, r, transform.position, size));
 							break;
 						}
 					}

@@ -85,9 +85,9 @@ namespace Calretro.Game.Car.Guns
                 pos.y = 0;
                 // The 1.4 margin catches targets slightly beyond one step, for example speed 20
                 // with a 0.02 fixed step gives a step of 0.4 and a threshold of 0.56.
-                var p = step.magnitude * 1.4f;
-                var r = (collPos - pos).magnitude;
-                if (r < p)
+                var reach = step.magnitude * 1.4f;
+                var distance = (collPos - pos).magnitude;
+                if (distance < reach)
                 {
                     // Colliders on layer 8 get the zombie effect and take damage through
                     // UnitBase.OnHit, and every other hit only shows the showHitUnit effect.
