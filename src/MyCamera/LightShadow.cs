@@ -12,7 +12,7 @@ namespace Calretro.Game.MyCamera {
 		/// preregister
 		/// </summary>
 		public void Start() {
-			gameObject.GetComponent<UnityEngine.Light>().shadows = PreferencesManager.instance.isShadowLight ? LightShadows.Hard : LightShadows.None;
+			GetComponent<Light>().shadows = PreferencesManager.instance.isShadowLight ? LightShadows.Hard : LightShadows.None;
 		}
 	}
 }

@@ -11,7 +11,7 @@ namespace Calretro.Game.UI {
 
         States states;
 
-        UnityEngine.UI.Image img;
+        Image img;
 
         public float fillValue { get { return img.fillAmount; } set { img.fillAmount = value; } }
 
