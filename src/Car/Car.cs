@@ -305,8 +305,8 @@ namespace Calretro.Game.Car {
             //calculare speed
 
             //for front and backwards
-            float friction_left = 0;
-            float friction_right = 0;
+            float speed_left = 0;
+            float speed_right = 0;
             //get rounded rpm
             float rpm_left = wheelFL.WheelColli.radius * wheelFL.WheelColli.rpm;
             // Speed is read from the front wheel colliders only, whichever axle drives, and it
@@ -316,17 +316,17 @@ namespace Calretro.Game.Car {
             // Radius times rpm times 2π gives metres per minute; times 60 gives metres per hour,
             // and dividing by 1000 gives km/h. Example: radius 0.4 and 300 rpm give
             // 2·3.142857·120·60 = 45257, then 45.26, which rounds to 45.
-            friction_left = (2 * 3.142857f * rpm_left * 60);
-            friction_right = (2 * 3.142857f * rpm_right * 60);
+            speed_left = (2 * 3.142857f * rpm_left * 60);
+            speed_right = (2 * 3.142857f * rpm_right * 60);
 
-            friction_left = friction_left / 1000;
-            friction_right = friction_right / 1000;
+            speed_left = speed_left / 1000;
+            speed_right = speed_right / 1000;
 
-            friction_left = Mathf.Round(friction_left);
-            friction_right = Mathf.Round(friction_right);
+            speed_left = Mathf.Round(speed_left);
+            speed_right = Mathf.Round(speed_right);
 
             // The two rounded front-wheel speeds are averaged, so 45 and 44 give 44.5.
-            CurrentSpeed = ((friction_left + friction_right) / 2);
+            CurrentSpeed = ((speed_left + speed_right) / 2);
 
             //tilt car
             TiltCar();
@@ -350,15 +350,15 @@ namespace Calretro.Game.Car {
         private void GunsManager() {
             guns = transform.FindChild("Guns").GetComponent<GunManager>();
             // gAttach 0 means no gun; a value of n selects gun index n - 1.
-            int lk = PreferencesManager.instance.gAttach;
-            if (lk > 0) {
-                guns.activeGun = PreferencesManager.instance.gAttach - 1;
-                int rcGun = guns.currentGun.maxAmmo;
+            int gunAttach = PreferencesManager.instance.gAttach;
+            if (gunAttach > 0) {
+                guns.activeGun = gunAttach - 1;
+                int maxAmmo = guns.currentGun.maxAmmo;
                 // The ammo bonus is a fraction of the base value: maxAmmo 40 with iIncluded 0.25
                 // becomes 40 + 10 = 50.
-                rcGun += (Mathf.RoundToInt(rcGun * PreferencesManager.instance.iIncluded));
-                guns.currentGun.maxAmmo = rcGun;
-                Calretro.Game.UI.UIMain.instance.GunUIShow();
+                maxAmmo += Mathf.RoundToInt(maxAmmo * PreferencesManager.instance.iIncluded);
+                guns.currentGun.maxAmmo = maxAmmo;
+                UIMain.instance.GunUIShow();
             } else {
                 // With no gun selected, the gun UI is switched off.
                 UIMain.instance.GuiUIActive = false;
@@ -485,10 +485,7 @@ namespace Calretro.Game.Car {
                     // the car's speed, so 20 units/s becomes a push of length 8.
                     UnitBase ub = colliFriction.CurrentHitCrashObject.GetComponent<UnitBase>();
                     if (ub != null) {
-                        Vector3 ma = ub.transform.position;
-                        Vector3 msA = transform.position;
-                        float msB = rigidbody.velocity.magnitude;
-                        ub.OnHit((ma - msA).normalized * (msB * 0.4f), Bullet.Type.normal);
+                        ub.OnHit((ub.transform.position - transform.position).normalized * (rigidbody.velocity.magnitude * 0.4f), Bullet.Type.normal);
                     }
                 }
 

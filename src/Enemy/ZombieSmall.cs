@@ -139,7 +139,7 @@ namespace Calretro.Game.Enemy
 					// The coroutine runs on the player's car so it keeps going after this zombie
 					// is destroyed in StDie. With the default lifetime of 5, the extra argument is
 					// 1.
-					carGO.GetComponent<Car.Car>().StartCoroutine(CalculateCountHitCoin(t.transform, dollLiveTime * 0.2f));
+					carGO.GetComponent<Car.Car>().StartCoroutine(CalculateCountHitCoin(t, dollLiveTime * 0.2f));
 				}
 			}
 			

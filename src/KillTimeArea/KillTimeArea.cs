@@ -24,9 +24,9 @@ namespace Calretro.Game.KillTimeArea
 		{
 			get 
 			{ 
-				var tmp = carTransform.position - tme.position;
-				tmp.y = 0;
-				return tmp;
+				var offset = carTransform.position - tme.position;
+				offset.y = 0;
+				return offset;
 			}
 		}
 		/// <summary>
@@ -100,7 +100,7 @@ namespace Calretro.Game.KillTimeArea
 			Vector3 area = (Vector3)bombUnit.area * 0.5f;
 			var height = new Vector3(tme.position.x, tme.position.y + bombUnit.width, tme.position.z);
 			var randomPos = new Vector3(Utils.RandomRange(-area.x, area.x), 0, Utils.RandomRange(-area.y, area.y));
-			GameObject bomb = Instantiate(bombUnit.bomb, height + randomPos, Quaternion.identity) as GameObject;
+			Instantiate(bombUnit.bomb, height + randomPos, Quaternion.identity);
 			// Decremented only after the bomb exists, so the volley counts as finished once every
 			// bomb has been dropped.
 			throwCount--;

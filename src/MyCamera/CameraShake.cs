@@ -54,11 +54,9 @@ namespace Calretro.Game.MyCamera {
             xDegres += 2500 * Time.deltaTime * shakeScale;
             yDegres += 4000 * Time.deltaTime * shakeScale;
 
-            Vector3 dt = mainCamera.position;
             // The offset is at most 0.15 on each axis and is added to the camera's current
             // position in that frame.
-            dt += new Vector3(Mathf.Sin(Mathf.Deg2Rad * xDegres), Mathf.Sin(Mathf.Deg2Rad * yDegres)) * 0.15f;
-            mainCamera.position = dt;
+            mainCamera.position += new Vector3(Mathf.Sin(Mathf.Deg2Rad * xDegres), Mathf.Sin(Mathf.Deg2Rad * yDegres)) * 0.15f;
         }
     }
 }

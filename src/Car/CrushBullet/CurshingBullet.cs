@@ -138,7 +138,7 @@ namespace Calretro.Game.Car.CrushBullet {
             var car = GameObject.FindWithTag("Player");
             // With no object tagged Player, the weapon works but is never disconnected by the car.
             if (car != null)
-                car.GetComponent<global::Calretro.Game.Car.Car>().OnCurshingBullet(this);
+                car.GetComponent<Car>().OnCurshingBullet(this);
         }
 
         /// <summary>
@@ -161,7 +161,7 @@ namespace Calretro.Game.Car.CrushBullet {
             // check for null.
             if (objs != null && objs.Length > 0) {
                 int currentLayer = 0;
-                for (int i = 0, nax = objs.Length; i < nax; i++) {
+                for (int i = 0, count = objs.Length; i < count; i++) {
                     currentLayer = objs[i].gameObject.layer;
                     if (currentLayer == LayersManager.LAYER_INDEX_ENEMY) {
                         // Layer 8 gets the direction, a force of speed × 0.015 and the weapon's
@@ -241,9 +241,6 @@ namespace Calretro.Game.Car.CrushBullet {
         /// show fx
         /// </summary>
         private IEnumerator ShowFx() {
-            Transform tFx = null;
-            Transform tCh = null;
-            Joint lJ = null;
             // ShowFx runs up to its first yield as soon as it starts, so the velocity is captured
             // before any joint lets go.
             lastSpeed = rigidbody.velocity;
@@ -251,17 +248,17 @@ namespace Calretro.Game.Car.CrushBullet {
             // Every link shows its "fx_broken" child, hides its "chain" child and frees its joint,
             // if those exist.
             foreach (var t in distanceChain) {
-                tFx = t.FindChild("fx_broken");
-                if (tFx != null) {
-                    tFx.gameObject.SetActive(true);
+                var fx = t.FindChild("fx_broken");
+                if (fx != null) {
+                    fx.gameObject.SetActive(true);
                 }
-                tCh = t.FindChild("chain");
-                if (tCh != null) {
-                    tCh.gameObject.SetActive(false);
+                var chain = t.FindChild("chain");
+                if (chain != null) {
+                    chain.gameObject.SetActive(false);
                 }
-                lJ = t.GetComponent<Joint>();
-                if (lJ != null) {
-                    lJ.connectedBody = null;
+                var joint = t.GetComponent<Joint>();
+                if (joint != null) {
+                    joint.connectedBody = null;
                 }
             }
             // This body's own Joint is removed, so nothing holds the weapon any more.

@@ -17,11 +17,9 @@ namespace Calretro.Game.Car.CrushBullet {
 		/// </summary>
 		public void Awake() {
 			// The list keeps the children's hierarchy order, which the preference index counts in.
-			LinkedList<GameObject> tmp = new LinkedList<GameObject>();
 			foreach (Transform t in this.transform) {
-				tmp.AddLast(t.gameObject);
+				weapons.Add(t.gameObject);
 			}
-			weapons.AddRange(tmp);
 		}
 
 		/// <summary>
@@ -30,9 +28,9 @@ namespace Calretro.Game.Car.CrushBullet {
 		public void Start() {
 			// curshAttach 0 means no weapon; a value of n activates child n - 1, so it must not
 			// exceed the number of children.
-			var gk = PreferencesManager.instance.curshAttach - 1;
-			if (gk >= 0) {
-				weapons[gk].SetActive(true);
+			var index = PreferencesManager.instance.curshAttach - 1;
+			if (index >= 0) {
+				weapons[index].SetActive(true);
 			}
 		}
 	}

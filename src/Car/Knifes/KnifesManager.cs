@@ -37,9 +37,9 @@ namespace Calretro.Game.Car.Knifes {
         /// </summary>
         public void Start() {
             // knifeAttach 0 means no knife; a value of n activates child n - 1.
-            var k = PreferencesManager.instance.knifeAttach - 1;
-            if (k >= 0) {
-                knife = transform.GetChild(k);
+            var index = PreferencesManager.instance.knifeAttach - 1;
+            if (index >= 0) {
+                knife = transform.GetChild(index);
                 knife.gameObject.SetActive(true);
             }
         }
