@@ -66,19 +66,19 @@ namespace Calretro.Game.Car {
         public GameObject CurrentHitCrashObject { get; private set; }
 
         /// <summary>
-        /// watcher collisions zombie
+        /// watcher collisions
         /// </summary>
         public void OnTriggerStay(Collider other) {
-            GameObject zombie = other.gameObject;
+            GameObject hitObject = other.gameObject;
             // An object on both layer checks would set both flags, but a single object has only
             // one layer, so at most one branch runs per contact.
-            if (zombie.layer == LayersManager.LAYER_INDEX_ENVIRONMENT_STATIC) {
+            if (hitObject.layer == LayersManager.LAYER_INDEX_ENVIRONMENT_STATIC) {
                 IsHit = true;
-                CurrentHitObject = zombie;
+                CurrentHitObject = hitObject;
             }
-            if (zombie.layer == LayersManager.LAYER_INDEX_ENVIRONMENT_CRASH) {
+            if (hitObject.layer == LayersManager.LAYER_INDEX_ENVIRONMENT_CRASH) {
                 IsHitCrash = true;
-                CurrentHitCrashObject = zombie;
+                CurrentHitCrashObject = hitObject;
             }
         }
 
