@@ -160,7 +160,7 @@ namespace Calretro.Game.KillTimeArea
 
 		IEnumerator<bool> StDelay()
 		{
-			var pointer = Instantiate(showUnitDown, tme.position, Quaternion.identity) as GameObject;
+			var pointer = Instantiate(showUnitDown, tme.position, Quaternion.identity);
 			Destroy(pointer, showTime);
 			float time = Time.time + delayThrowTime;
 			// do-while yields at least one frame even when delayThrowTime is zero.

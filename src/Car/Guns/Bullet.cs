@@ -49,7 +49,7 @@ namespace Calretro.Game.Car.Guns
             {
                 if (showHitVoid)
                 {
-                    var obj = Instantiate(showHitVoid, this.transform.position, Quaternion.identity) as GameObject;
+                    var obj = Instantiate(showHitVoid, this.transform.position, Quaternion.identity);
                     if (obj)
                     {
                         Destroy(obj, HIT_LIVE_TIME);
@@ -95,7 +95,7 @@ namespace Calretro.Game.Car.Guns
                     {
                         if (showHitZombie)
                         {
-                            var obj = Instantiate(showHitZombie, hitInfo.point, Quaternion.identity) as GameObject;
+                            var obj = Instantiate(showHitZombie, hitInfo.point, Quaternion.identity);
                             if (obj)
                             {
                                 Destroy(obj, HIT_LIVE_TIME);
@@ -107,7 +107,7 @@ namespace Calretro.Game.Car.Guns
                     {
                         if (showHitUnit)
                         {
-                            var obj = Instantiate(showHitUnit, hitInfo.point, Quaternion.identity) as GameObject;
+                            var obj = Instantiate(showHitUnit, hitInfo.point, Quaternion.identity);
                             if (obj)
                             {
                                 Destroy(obj, HIT_LIVE_TIME);
